@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System.IO;
 using GoogleMobileAds.Api;
@@ -896,6 +895,7 @@ public class GameController : BaseController
             canvasHome.SetActive(false);
             canvasMain.SetActive(true);
             mainScreenObjects.SetActive(true);
+            if (UseTutorial && PlayerData.IsFirstTimePlaying) StartTutorial(TutorialType.GeneralMechanics);
         });
     }
 

@@ -1,5 +1,4 @@
 using Elronex.ZALVALIN.Core;
-using Elronex.Core.GameSettings;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Elronex.Core.MobileCore.Ads;
 using UnityEngine;
 
 /// <summary>

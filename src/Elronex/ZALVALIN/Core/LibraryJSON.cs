@@ -1,4 +1,3 @@
-using Elronex.Core.GameSettings;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

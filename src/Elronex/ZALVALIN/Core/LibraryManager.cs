@@ -1,4 +1,3 @@
-using Elronex.Core.GameSettings;
 using Elronex.Core.Helpers;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Elronex.Core.Utilities;
-using UnityEngine.U2D;
 using Elronex.Core.Management;
 using Elronex.Core.Helpers;
 using UnityEngine.UI;

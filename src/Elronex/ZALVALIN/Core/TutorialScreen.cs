@@ -59,7 +59,7 @@ namespace Elronex.ZALVALIN.Core
         public void StartTutorial(bool enableContinue = false)
         {
             int pageCount = tutorialPanelsInfo.Count;
-            indicatorPanel.SetupPanel(pageCount, Color.white, startValue: 1);
+            indicatorPanel.SetupPanel(pageCount, Color.white, firstActive: 1);
 
             RectTransform scrollRectTransform = scrollRect.GetComponent<RectTransform>();
             snapScroll = scrollRect.GetComponent<SnapScrollRect>();
@@ -107,7 +107,7 @@ namespace Elronex.ZALVALIN.Core
             }
 
             int pageCount = newData.Count;
-            indicatorPanel.SetupPanel(pageCount, Color.white, startValue: 1);
+            indicatorPanel.SetupPanel(pageCount, Color.white, firstActive: 1);
 
             RectTransform scrollRectTransform = scrollRect.GetComponent<RectTransform>();
             snapScroll = scrollRect.GetComponent<SnapScrollRect>();
@@ -156,7 +156,7 @@ namespace Elronex.ZALVALIN.Core
             }
 
             int pageCount = newData.Count;
-            indicatorPanel.SetupPanel(pageCount, Color.white, startValue: 1);
+            indicatorPanel.SetupPanel(pageCount, Color.white, firstActive: 1);
 
             RectTransform scrollRectTransform = scrollRect.GetComponent<RectTransform>();
             snapScroll = scrollRect.GetComponent<SnapScrollRect>();

@@ -480,7 +480,7 @@ namespace Elronex.ZALVALIN.Core
             // bound check below breaks out; on a break it may return null or a partial row.
             while(lowerTile == null || offsetTiles.Count < maxTiles)
             {
-                if (currentTile.y - offset > GameState.colorImage.height)
+                if (currentTile.y - offset < 0)
                 {
                     break;
                 }

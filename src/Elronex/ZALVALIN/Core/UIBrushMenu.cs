@@ -6,7 +6,6 @@ using Elronex.ZALVALIN.General;
 using Elronex.Core.Utilities;
 using UnityEngine.UI;
 using Elronex.Core.Helpers;
-using Elronex.ZALVALIN.Worlds;
 
 namespace Elronex.ZALVALIN.Core
 {

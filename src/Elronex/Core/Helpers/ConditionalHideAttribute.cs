@@ -1,0 +1,19 @@
+using System;
+using UnityEngine;
+
+namespace Elronex.Core.Helpers
+{
+    /// <summary>
+    /// Shows the field in the inspector only while the named bool field is true.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public class ConditionalHideAttribute : PropertyAttribute
+    {
+        public readonly string ConditionalSourceField;
+
+        public ConditionalHideAttribute(string conditionalSourceField)
+        {
+            ConditionalSourceField = conditionalSourceField;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Elronex.ZALVALIN.Core
+{
+    public enum CameraMode
+    {
+        FrontCamera,
+        BackCamera
+    }
+}

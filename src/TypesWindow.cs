@@ -1,0 +1,8 @@
+/// <summary>
+/// Item windows also show the delete button.
+/// </summary>
+public enum TypesWindow
+{
+    Default,
+    Item
+}

@@ -1,0 +1,134 @@
+// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): ads that load and report shown, rewarded and closed at once; no network.
+using System;
+using System.Collections.Generic;
+
+namespace GoogleMobileAds.Api
+{
+    public class InitializationStatus
+    {
+    }
+
+    public static class MobileAds
+    {
+        /// <summary>Setting: ad requests fail to load (no fill).</summary>
+        public static bool NoFillForTest;
+
+        /// <summary>What was shown, in order: "banner shown", "banner hidden", "interstitial shown", "rewarded shown", "rewarded earned".</summary>
+        public static readonly List<string> Log = new List<string>();
+
+        public static void Initialize(Action<InitializationStatus> initCompleteAction) => initCompleteAction?.Invoke(new InitializationStatus());
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build() => new AdRequest();
+        }
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize Banner = new AdSize(320, 50);
+        public static readonly AdSize SmartBanner = new AdSize(0, 50);
+
+        public AdSize(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        public int Width { get; }
+        public int Height { get; }
+    }
+
+    public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    public class Reward : EventArgs
+    {
+        public string Type { get; set; }
+        public double Amount { get; set; }
+    }
+
+    /// <summary>Loading reports OnAdLoaded (or OnAdFailedToLoad with no fill) before returning.</summary>
+    public abstract class AdBase
+    {
+        protected readonly string adUnitId;
+        protected bool loaded;
+
+        protected AdBase(string adUnitId)
+        {
+            this.adUnitId = adUnitId;
+        }
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public void LoadAd(AdRequest request)
+        {
+            loaded = !MobileAds.NoFillForTest;
+            if (loaded)
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            else
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+        }
+
+        public bool IsLoaded() => loaded;
+
+        public void Destroy() => loaded = false;
+
+        /// <summary>A loaded full-screen ad opens, runs between, closes and is used up.</summary>
+        protected void ShowFullScreen(string kind, Action between)
+        {
+            if (!loaded)
+                return;
+            loaded = false;
+            MobileAds.Log.Add(kind + " shown");
+            OnAdOpening?.Invoke(this, EventArgs.Empty);
+            between?.Invoke();
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    public class BannerView : AdBase
+    {
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) : base(adUnitId)
+        {
+        }
+
+        public void Show() => MobileAds.Log.Add("banner shown");
+
+        public void Hide() => MobileAds.Log.Add("banner hidden");
+    }
+
+    public class InterstitialAd : AdBase
+    {
+        public InterstitialAd(string adUnitId) : base(adUnitId)
+        {
+        }
+
+        public void Show() => ShowFullScreen("interstitial", null);
+    }
+
+    public class RewardedAd : AdBase
+    {
+        public RewardedAd(string adUnitId) : base(adUnitId)
+        {
+        }
+
+        public event EventHandler<Reward> OnUserEarnedReward;
+
+        public void Show() => ShowFullScreen("rewarded", () =>
+        {
+            MobileAds.Log.Add("rewarded earned");
+            OnUserEarnedReward?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+        });
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the AppsFlyer SDK (AppsFlyerSDK.AppsFlyer): events go to AnalyticsLog.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace AppsFlyerSDK
+{
+    public static class AppsFlyer
+    {
+        public static string DevKey { get; private set; }
+
+        public static void initSDK(string devKey, string appID) => DevKey = devKey;
+
+        public static void startSDK()
+        {
+        }
+
+        public static void sendEvent(string eventName, Dictionary<string, string> eventValues)
+        {
+            AnalyticsLog.Add("AppsFlyer", eventName, eventValues?.ToDictionary(p => p.Key, p => (object)p.Value));
+        }
+    }
+}
