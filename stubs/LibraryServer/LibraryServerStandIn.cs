@@ -26,16 +26,19 @@ namespace LibraryServer
         private readonly HttpListener listener = new HttpListener();
         private readonly string dataFolder;
 
-        private LibraryServerStandIn(string dataFolder)
+        private LibraryServerStandIn(string dataFolder, int port)
         {
             this.dataFolder = dataFolder;
             LibraryJson = File.ReadAllText(Path.Combine(dataFolder, "library.json"));
             Version = (int)JObject.Parse(LibraryJson)["_info"]["v"];
             NextUpdateDate = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400;
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            if (port == 0)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
             BaseUrl = "http://127.0.0.1:" + port + "/";
             listener.Prefixes.Add(BaseUrl);
             listener.Start();
@@ -57,7 +60,9 @@ namespace LibraryServer
         public ConcurrentQueue<string> Requests { get; } = new ConcurrentQueue<string>();
         public bool IsRunning => listener.IsListening;
 
-        public static LibraryServerStandIn Start(string dataFolder = null) => new LibraryServerStandIn(dataFolder ?? DefaultDataFolder);
+        /// <summary>Serves on the given port, or on a free one chosen now when it is 0.</summary>
+        public static LibraryServerStandIn Start(string dataFolder = null, int port = 0) => new LibraryServerStandIn(dataFolder ?? DefaultDataFolder, port);
+        public int Port => new Uri(BaseUrl).Port;
 
         /// <summary>Server down: requests are refused from now on.</summary>
         public void Stop()
