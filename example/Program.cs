@@ -19,7 +19,7 @@ public static class Program
     /// <summary>
     /// Usage: dotnet run --project example [DATA_FOLDER] (default ./data), then commands:
     /// click NAME [N] (a button's name or label; N-th of them), tap X Y, hold X Y SECONDS,
-    /// drag X1 Y1 X2 Y2 SECONDS, pinch X Y FROM TO SECONDS, wait SECONDS, screen, quit.
+    /// drag X1 Y1 X2 Y2 SECONDS [HOLD], pinch X Y FROM TO SECONDS, wait SECONDS, screen, quit.
     /// </summary>
     public static int Main(string[] args)
     {
@@ -92,8 +92,8 @@ public static class Program
                 break;
             case "drag":
             case "pinch":
-                // drag X1 Y1 X2 Y2 SECONDS: one finger; pinch X Y FROM TO SECONDS: two fingers
-                // either side of (X, Y), FROM then TO pixels apart.
+                // drag X1 Y1 X2 Y2 SECONDS [HOLD]: one finger, held still HOLD seconds first; pinch X
+                // Y FROM TO SECONDS: two fingers either side of (X, Y), FROM then TO pixels apart.
                 bool pinch = words[0] == "pinch";
                 Vector2 a = new Vector2(Number(words, 1), Number(words, 2)), b = pinch ? a : new Vector2(Number(words, 3), Number(words, 4));
                 Vector2 from = pinch ? new Vector2(Number(words, 3) / 2, 0) : Vector2.zero, to = pinch ? new Vector2(Number(words, 4) / 2, 0) : Vector2.zero;
@@ -107,13 +107,15 @@ public static class Program
                         Touches(phase, centre - half, centre + half);
                     else
                         Touches(phase, centre);
+                    if (i == 0 && !pinch)
+                        Seconds(Number(words, 6));
                 }
                 break;
             case "wait":
                 Seconds(Number(words, 1));
                 return true;
             default:
-                Console.WriteLine("commands: click NAME [N], tap X Y, hold X Y SECONDS, drag X1 Y1 X2 Y2 SECONDS, pinch X Y FROM TO SECONDS, wait SECONDS, screen, quit");
+                Console.WriteLine("commands: click NAME [N], tap X Y, hold X Y SECONDS, drag X1 Y1 X2 Y2 SECONDS [HOLD], pinch X Y FROM TO SECONDS, wait SECONDS, screen, quit");
                 return true;
         }
         Frame();

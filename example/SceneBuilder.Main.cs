@@ -44,6 +44,8 @@ public static partial class SceneBuilder
         {
             Button b = Btn(menu, "Brush" + i, null, -200 + 200 * i, 0);
             brushes[i] = Add<BrushButton>(b);
+            // What the tool windows promise: 2 of the magic wand (Filler) and the bomb (Splasher), 4 hints (Finder).
+            brushes[i].ToolsAddAmount = i == 2 ? 4 : 2;
             Set(brushes[i], "button", b, "icon", Img(b.transform, "Icon", 80, 80), "amountText", Label(b.transform, "Amount", "", 0, -50));
             RectTransform toggle = Rect("Toggle", b.transform, 100, 100);
             Set(Add<BrushButtonToggle>(toggle), "selectedMark", Label(toggle, "Selected", "selected", 0, 0, false).gameObject);

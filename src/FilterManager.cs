@@ -118,12 +118,12 @@ public class FilterManager : Singleton<FilterManager>
         var _pixelSizeY = _newSizeDelta.y;
 
         var imageCount = 0;
-        for (var _x = 0; _x < _width; _x++)
+        for (var _x = 0; _x < _heigth; _x++)
         {
-            for (var _y = 0; _y < _heigth; _y++)
+            for (var _y = 0; _y < _width; _y++)
             {
-                // The outer index is passed as the texture's y, so each info holds (column, row)
-                // as (_y, _x).
+                // The outer index runs over the rows and is passed as the texture's y, so each
+                // info holds (column, row) as (_y, _x).
                 var _pixelColor = _imageFromResources.GetPixel(_y,_x);
                 // Transparent and pure white pixels get no image, so the pool holds only paintable
                 // cells.

@@ -127,9 +127,12 @@ public class Playfield : Singleton<Playfield>
         }
 
         GameController.instance.slider.gameObject.SetActive(true);
+        // A tile whose colour is its own gray shows no paint in the image: it restores painted only
+        // with the picture complete.
+        bool complete = PlayerPrefs.GetString("item_status_" + ItemName, "none") == "complete";
         foreach (Tile tile in tiles)
         {
-            if (saved != null && Same(saved.GetPixel(tile.x, tile.y), tile.color)) tile.ForcePaint(false, false);
+            if (complete || saved != null && Same(saved.GetPixel(tile.x, tile.y), tile.color) && !Same(GameState.grayImage.GetPixel(tile.x, tile.y), tile.color)) tile.ForcePaint(false, false);
         }
         ShowProgress();
         bottomButtons.Init(colors);

@@ -7,7 +7,9 @@ public class StartTests : GameTest
     [Fact]
     public void FirstRunShowsPrivacyOnceAndLaterRunsSkipIt()
     {
+        EasyMobile.Notifications.Delivered.Add(new EasyMobile.NotificationRequest { id = "old" });
         UnityHost.Step();
+        Assert.Empty(EasyMobile.Notifications.Delivered);
         Assert.Equal(0.15f, Scene.GameController.PlayerData.Settings.HoldPaintDelay, 3);
         Run(1f);
         Assert.True(Scene.Privacy.gameObject.activeInHierarchy);

@@ -39,8 +39,17 @@ namespace Elronex.ZALVALIN.Core
                 SetData(Info);
         }
 
+        private void OnDisable()
+        {
+            // Deactivation has stopped the load.
+            loading = null;
+        }
+
         public void SetData(LibraryContainerItemParameters info)
         {
+            // A rebind of the picture still loading lets its download go on (one download a file).
+            if (loading != null && info == Info)
+                return;
             Info = info;
             createView.SetActive(info.OnCreateButton);
             image.gameObject.SetActive(!info.OnCreateButton);
@@ -48,7 +57,8 @@ namespace Elronex.ZALVALIN.Core
             SetRoyalView();
             if (loading != null)
                 StopCoroutine(loading);
-            if (!info.OnCreateButton)
+            // An inactive cell (the home canvas hidden) loads in OnEnable.
+            if (!info.OnCreateButton && gameObject.activeInHierarchy)
                 loading = StartCoroutine(LoadThumbnail(info));
         }
 

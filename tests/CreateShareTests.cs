@@ -1,0 +1,312 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Elronex.Core.Utilities;
+using Elronex.ZALVALIN.Core;
+using Elronex.ZALVALIN.ScrollView.Lists;
+using EasyMobile;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class CreateShareTests : GameTest
+{
+    private static readonly Color32 Red = new Color32(255, 0, 0, 255), Green = new Color32(0, 255, 0, 255), Blue = new Color32(0, 0, 255, 255),
+        White = new Color32(255, 255, 255, 255), Clear = new Color32(0, 0, 0, 0);
+
+    public CreateShareTests()
+    {
+        Scene.GameController.UseTutorial = false;
+    }
+
+    [Fact]
+    public void GalleryImageBecomesAPictureListedInCreateAndOpened()
+    {
+        // The centre square of a wide photo, transparency counting as white.
+        Photo("gallery/photo.png", 128, 64, (x, y) => x < 32 || x >= 96 ? Green : x < 64 ? (y < 32 ? Red : Blue) : (y < 32 ? Clear : White));
+        StartAndAccept();
+        Click("CreateTab");
+        Click("CreateFirst");
+        Run(1f);
+
+        string id = Assert.Single(Created());
+        Texture2D color = Load("colorImage_" + id), gray = Load("grayImage_" + id);
+        Assert.Equal(new[] { 32, 32 }, new[] { color.width, gray.height });
+        Assert.Equal(new Color[] { Red, Blue, White, White }, new[] { color.GetPixel(0, 0), color.GetPixel(0, 31), color.GetPixel(31, 0), color.GetPixel(31, 31) });
+        Assert.Equal(3, color.GetPixels().Distinct().Count());
+        Assert.Equal(Color.white, gray.GetPixel(31, 0));
+        Color g = gray.GetPixel(0, 0);
+        Assert.True(g.r == g.g && g.g == g.b && g.r <= 250 / 255f);
+        Assert.Contains(AnalyticsLog.Events, e => e.Name == "picture_created");
+
+        Assert.Equal(id, GameState.libraryItemName);
+        Assert.True(Scene.MainCanvas.activeSelf);
+        Assert.Equal(2 * 256, Scene.Playfield.tiles.Count);
+        Click("BackButton");
+        Click("CreateTab");
+        Assert.Equal(new[] { null, id }, Listed());
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void CreateListKeepsItsButtonFirstAndEachPictureOnce()
+    {
+        StartAndAccept();
+        Photo("gallery/a.png", 8, 8, (x, y) => Red);
+        Click("CreateTab");
+        Click("CreateFirst");
+        Run(1f);
+        Click("BackButton");
+        Click("CreateTab");
+        Photo("gallery/b.png", 8, 8, (x, y) => x < 4 ? Blue : Green, DateTime.UtcNow.AddMinutes(1));
+        Assert.True(CreateCell(0).Info.OnCreateButton);
+        Assert.True(CreateCell(0).GetComponent<Button>().Click());
+        Run(1f);
+        List<string> ids = Created();
+        Assert.Equal(2, ids.Distinct().Count());
+        Assert.Equal((Color)Blue, Load("colorImage_" + ids[1]).GetPixel(0, 0));
+
+        Click("BackButton");
+        Click("LibraryTab");
+        Click("CreateTab");
+        Assert.Equal(new[] { null, ids[0], ids[1] }, Listed());
+        Restart();
+        Run(1f);
+        Click("CreateTab");
+        Assert.Equal(new[] { null, ids[0], ids[1] }, Listed());
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void GalleryWithoutAnUsableImageChangesNothing()
+    {
+        StartAndAccept();
+        Click("CreateTab");
+        Click("CreateFirst");
+        Run(0.5f);
+        Assert.Empty(Created());
+        Assert.True(Scene.HomeCanvas.activeSelf);
+        Assert.False(Scene.CreateEdit.gameObject.activeInHierarchy);
+
+        File.WriteAllText(Path.Combine(Data, "gallery", "broken.png"), "no image");
+        Click("CreateFirst");
+        Run(0.5f);
+        Assert.Empty(Created());
+        Assert.Equal("Couldn't load texture", Toast());
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void CameraShotBecomesAPicture()
+    {
+        WebCamTexture.FrameImagePath = Photo("frame.png", 64, 48, (x, y) => x < 32 ? Red : Blue);
+        try
+        {
+            StartAndAccept();
+            PhoneCamera camera = Scene.PhoneCamera;
+            Click("CreateTab");
+            Run(0.5f);
+            Click("NewPicture");
+            Run(0.5f);
+            Click("CameraButton");
+            Assert.True(camera.IsActive);
+            Assert.Equal(CameraMode.BackCamera, camera.CurrentMode);
+            Click("CameraBack");
+            Assert.False(camera.IsActive);
+            Assert.False(Scene.CameraScreen.activeSelf);
+            Assert.True(Scene.CreateEdit.gameObject.activeInHierarchy);
+
+            Click("CameraButton");
+            Click("SwitchCamera");
+            Assert.Equal(CameraMode.FrontCamera, camera.CurrentMode);
+            Slider slider = Scene.CameraScreen.GetComponentInChildren<Slider>();
+            Assert.Equal(55f, slider.value);
+            slider.value = 30;
+            Material material = (Material)typeof(PhoneCamera).GetField("pixelMaterial", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(camera);
+            Assert.Equal(30f, material.GetFloat("_Pixelization"));
+            Run(0.2f);
+            RenderTexture view = (RenderTexture)Scene.CameraScreen.transform.Find("CameraView").GetComponent<RawImage>().texture;
+            Assert.Equal(Blue, (Color32)Shot(view).GetPixel(199, 0));
+
+            Click("ShotButton");
+            Run(1f);
+            Assert.False(camera.IsActive);
+            Assert.False(Scene.CameraScreen.activeSelf);
+            string id = Assert.Single(Created());
+            Texture2D color = Load("colorImage_" + id);
+            Assert.Equal(new Color[] { Red, Blue }, new[] { color.GetPixel(0, 0), color.GetPixel(31, 31) });
+            Assert.Equal(id, GameState.libraryItemName);
+            Assert.True(Scene.MainCanvas.activeSelf);
+            Assert.Empty(Errors);
+        }
+        finally
+        {
+            WebCamTexture.FrameImagePath = null;
+        }
+    }
+
+    [Fact]
+    public void CompletedPictureIsSharedAndSaved()
+    {
+        StartAndAccept();
+        Open("cat");
+        PaintAll();
+        Assert.True(RunUntil(() => Program.FindButton("Share") != null));
+        Click("Share");
+        Run(1f);
+        Assert.True(Scene.Share.gameObject.activeInHierarchy);
+        Assert.Same(GameState.colorImage, Scene.Share.transform.Find("ShareImage").GetComponent<RawImage>().texture);
+        List<FilterImage> pixels = Pixels();
+        Assert.Equal(Scene.Playfield.tiles.Count, pixels.Count);
+
+        Click("ShareButton");
+        Run(0.2f);
+        Assert.True(File.Exists(Path.Combine(Sharing.ShareFolder, "pixel_art.png")));
+        Assert.Contains(AnalyticsLog.Events, e => e.Name == "picture_shared" && (string)e.Properties["id"] == "cat");
+        Click("SaveButton");
+        Run(0.2f);
+        Assert.True(File.Exists(Path.Combine(Data, "gallery", "my", "save_image_1.png")));
+        Assert.Contains("Saved in gallery", Toast());
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void PixelPoolHoldsEachPixelAtItsPlaceInItsPaintedColour()
+    {
+        StartAndAccept();
+        Open("fish");
+        Click("Color1");
+        foreach (Tile tile in Scene.Playfield.tiles.Where(t => t.number == 1).ToList())
+            Touch(Scene.MainCamera.mainCamera.WorldToScreenPoint(tile.transform.position));
+        Click("FilterButton");
+        Run(1f);
+        Texture2D progress = Load("fish"), gray = GameState.grayImage;
+        List<FilterImage> pixels = Pixels();
+        Assert.Equal(gray.GetPixels().Count(c => c.a > 0 && c != Color.white), pixels.Count);
+        float w = 1080f / gray.width, h = 1080f / gray.height;
+        UnityEngine.Rect content = Scene.Filter.GetComponentInChildren<ScrollRect>().content.rect;
+        foreach (FilterImage pixel in pixels)
+        {
+            Vector2 at = (Vector2)pixel.Image.rectTransform.localPosition - content.position;
+            int x = Mathf.RoundToInt(at.x / w), y = Mathf.RoundToInt(at.y / h);
+            Assert.True(x < gray.width && y < gray.height, "pixel outside the picture at " + x + "," + y);
+            Assert.Equal(progress.GetPixel(x, y), pixel.Image.color);
+        }
+        Assert.Equal(pixels.Count, pixels.Select(p => p.Image.rectTransform.localPosition).Distinct().Count());
+        Assert.Equal(new Vector2(w, h), pixels[0].Image.rectTransform.sizeDelta);
+        Assert.Contains(pixels, p => p.Image.color == Scene.Playfield.tiles.First(t => t.number == 1).color);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void FilterListAppliesTheCentredFilterAndPinchZoomStaysInBounds()
+    {
+        StartAndAccept();
+        Open("cat");
+        List<Sprite> filters = (List<Sprite>)typeof(FilterListAdapter).GetField("filters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Scene.FilterManager.ListFilters);
+        Color32[] colors = { Red, Green, Blue };
+        for (int i = 0; i < filters.Count; i++)
+            filters[i].texture.SetPixels(Enumerable.Repeat((Color)colors[i], 16).ToArray());
+        Click("FilterButton");
+        Run(1f);
+        Assert.Equal(Red, (Color32)Shot(Scene.FilterManager.currentFilter).GetPixel(5, 5));
+        Click("FilterItem", 3);
+        Run(1f);
+        Sprite centred = Scene.FilterManager.ListFilters.CenterItem.Image.sprite;
+        Assert.NotSame(filters[0], centred);
+        Assert.Equal(centred.texture.GetPixel(0, 0), Shot(Scene.FilterManager.currentFilter).GetPixel(5, 5));
+
+        Transform content = Scene.Filter.GetComponentInChildren<ScrollRect>().content;
+        Pinch(new Vector2(540, 1100), 100, 900);
+        Assert.Equal(4f, content.localScale.x);
+        Pinch(new Vector2(540, 1100), 900, 100);
+        Assert.Equal(1f, content.localScale.x);
+        Assert.Empty(Errors);
+    }
+
+    private void Pinch(Vector2 centre, float from, float to)
+    {
+        for (int i = 0; i <= 31; i++)
+        {
+            float half = Mathf.Lerp(from, to, Mathf.Min(i, 30) / 30f) / 2;
+            TouchPhase phase = i == 0 ? TouchPhase.Began : i > 30 ? TouchPhase.Ended : TouchPhase.Moved;
+            Input.SetTouches(new Touch { fingerId = 0, position = centre - new Vector2(half, 0), phase = phase },
+                new Touch { fingerId = 1, position = centre + new Vector2(half, 0), phase = phase });
+            UnityHost.Step();
+        }
+    }
+
+    private List<string> Created()
+    {
+        return CUtils.BuildListFromString<string>(PlayerPrefs.GetString(GameController.ppMyCreateItemsKey), '|');
+    }
+
+    private IEnumerable<string> Listed()
+    {
+        return Scene.Creations.LibraryItemContainer.List.Select(p => p.OnCreateButton ? null : p.ItemName);
+    }
+
+    private string Toast()
+    {
+        return Scene.Root.GetComponentsInChildren<Text>().First(t => t.name == "Toast").text;
+    }
+
+    private List<FilterImage> Pixels()
+    {
+        return Scene.Filter.GetComponentsInChildren<FilterImage>(true).Where(p => p.gameObject.activeSelf).ToList();
+    }
+
+    private LibraryItem CreateCell(int index)
+    {
+        return Scene.Creations.GetComponentsInChildren<LibraryItem>().First(i => i.Info == Scene.Creations.LibraryItemContainer[index]);
+    }
+
+    private void Open(string id)
+    {
+        Func<LibraryItem> cell = () => UnityEngine.Object.FindObjectsOfType<LibraryItem>().FirstOrDefault(i => i.Info != null && i.Info.ItemName == id);
+        Assert.True(RunUntil(() => cell() != null && File.Exists(Path.Combine(Data, "grayImage_" + id + ".png")), 10f));
+        Assert.True(cell().GetComponent<Button>().Click());
+        Assert.True(RunUntil(() => Scene.MainCanvas.activeSelf && Scene.Playfield.tiles.Count > 0));
+    }
+
+    private void PaintAll()
+    {
+        foreach (var number in Scene.Playfield.tiles.GroupBy(t => t.number).ToList())
+        {
+            Click("Color" + number.Key);
+            foreach (Tile tile in number.ToList())
+                Touch(Scene.MainCamera.mainCamera.WorldToScreenPoint(tile.transform.position));
+        }
+    }
+
+    private static Texture2D Shot(RenderTexture texture)
+    {
+        RenderTexture.active = texture;
+        Texture2D shot = new Texture2D(texture.width, texture.height);
+        shot.ReadPixels(new UnityEngine.Rect(0, 0, texture.width, texture.height), 0, 0);
+        RenderTexture.active = null;
+        return shot;
+    }
+
+    private string Photo(string file, int w, int h, Func<int, int, Color32> pixel, DateTime? time = null)
+    {
+        string path = Path.Combine(Data, file);
+        Texture2D t = new Texture2D(w, h);
+        for (int y = 0; y < h; y++)
+            for (int x = 0; x < w; x++)
+                t.SetPixel(x, y, pixel(x, y));
+        File.WriteAllBytes(path, t.EncodeToPNG());
+        if (time != null)
+            File.SetLastWriteTimeUtc(path, time.Value);
+        return path;
+    }
+
+    private Texture2D Load(string name)
+    {
+        Texture2D t = new Texture2D(2, 2);
+        Assert.True(t.LoadImage(File.ReadAllBytes(Path.Combine(Data, name + ".png"))));
+        return t;
+    }
+}
