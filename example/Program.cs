@@ -19,7 +19,7 @@ public static class Program
     /// <summary>
     /// Usage: dotnet run --project example [DATA_FOLDER] (default ./data), then commands:
     /// click NAME [N] (a button's name or label; N-th of them), tap X Y, hold X Y SECONDS,
-    /// drag X1 Y1 X2 Y2 SECONDS [HOLD], pinch X Y FROM TO SECONDS, wait SECONDS, screen, quit.
+    /// drag X1 Y1 X2 Y2 SECONDS [HOLD], pinch X Y FROM TO SECONDS, key NAME, wait SECONDS, screen, quit.
     /// </summary>
     public static int Main(string[] args)
     {
@@ -31,7 +31,8 @@ public static class Program
         using (LibraryServerStandIn server = LibraryServerStandIn.Start(port: port))
         {
             File.WriteAllText(portFile, server.Port.ToString());
-            SceneBuilder.Build(data, server.BaseUrl);
+            // A debug run: the scene's debug tools check the shell at start.
+            SceneBuilder.Build(data, server.BaseUrl).DebugTools.SetActive(true);
             BlockingCollection<string> lines = new BlockingCollection<string>();
             Thread reader = new Thread(() =>
             {
@@ -111,11 +112,22 @@ public static class Program
                         Seconds(Number(words, 6));
                 }
                 break;
+            case "key":
+                // key NAME: the key held for one frame (GetKeyDown in it), e.g. key A.
+                if (words.Length < 2 || !Enum.TryParse(words[1], true, out KeyCode key))
+                {
+                    Console.WriteLine("no key " + (words.Length > 1 ? words[1] : ""));
+                    return true;
+                }
+                Input.SetKey(key, true);
+                Frame();
+                Input.SetKey(key, false);
+                break;
             case "wait":
                 Seconds(Number(words, 1));
                 return true;
             default:
-                Console.WriteLine("commands: click NAME [N], tap X Y, hold X Y SECONDS, drag X1 Y1 X2 Y2 SECONDS [HOLD], pinch X Y FROM TO SECONDS, wait SECONDS, screen, quit");
+                Console.WriteLine("commands: click NAME [N], tap X Y, hold X Y SECONDS, drag X1 Y1 X2 Y2 SECONDS [HOLD], pinch X Y FROM TO SECONDS, key NAME, wait SECONDS, screen, quit");
                 return true;
         }
         Frame();

@@ -45,6 +45,8 @@ public static partial class SceneBuilder
         Set(toast, "toast", toastText.gameObject, "messageText", toastText);
         DebugController debug = managers.AddComponent<DebugController>();
         Set(debug, "consoleText", Label(overlay, "Console", "", 0, -300), "button", Btn(overlay, "DebugButton", "Debug", 450, -860));
+        s.DebugTools = Node("DebugTools", managers.transform, false);
+        s.DebugTools.AddComponent<DebugScript>();
     }
 
     private static void BuildDialog(Scene s)

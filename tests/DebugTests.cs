@@ -22,8 +22,8 @@ public class DebugTests : GameTest
         UnityHost.Step();
         Assert.NotNull(Program.FindButton("DebugButton"));
 
-        GameObject tools = new GameObject("DebugTools");
-        tools.AddComponent<DebugScript>();
+        GameObject tools = Scene.DebugTools;
+        tools.SetActive(true);
         TestScript capture = tools.AddComponent<TestScript>();
         SceneBuilder.Set(capture, "image", new GameObject("Shot").AddComponent<RawImage>());
         UnityHost.Step();

@@ -23,7 +23,7 @@ namespace LibraryServer
         /// <summary>GameController's additionForUpdate.</summary>
         public const string UpdatePath = "library";
 
-        private readonly HttpListener listener = new HttpListener();
+        private readonly HttpListener listener;
         private readonly string dataFolder;
 
         private LibraryServerStandIn(string dataFolder, int port)
@@ -32,16 +32,30 @@ namespace LibraryServer
             LibraryJson = File.ReadAllText(Path.Combine(dataFolder, "library.json"));
             Version = (int)JObject.Parse(LibraryJson)["_info"]["v"];
             NextUpdateDate = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400;
-            if (port == 0)
+            for (int tries = 1; ; tries++)
             {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
+                int chosen = port;
+                if (chosen == 0)
+                {
+                    TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                    probe.Start();
+                    chosen = ((IPEndPoint)probe.LocalEndpoint).Port;
+                    probe.Stop();
+                }
+                BaseUrl = "http://127.0.0.1:" + chosen + "/";
+                // A listener that failed to start is disposed: a new one each try.
+                listener = new HttpListener();
+                listener.Prefixes.Add(BaseUrl);
+                try
+                {
+                    listener.Start();
+                    break;
+                }
+                // Another process may take the probed port before the listener binds it: probe again.
+                catch (HttpListenerException) when (port == 0 && tries < 10)
+                {
+                }
             }
-            BaseUrl = "http://127.0.0.1:" + port + "/";
-            listener.Prefixes.Add(BaseUrl);
-            listener.Start();
             Task.Run(Serve);
         }
 
