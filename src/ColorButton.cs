@@ -12,12 +12,10 @@ public class ColorButton : MonoBehaviour
     [SerializeField] private Text numberText;
     [SerializeField] private GameObject selectedMark;
 
-    public int Number { get; private set; }
     public Color Color { get; private set; }
 
     public void Init(int number, Color color, Action<int> onClick)
     {
-        Number = number;
         Color = color;
         gameObject.name = "Color" + number;
         colorImage.color = color;

@@ -29,46 +29,26 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-        public static readonly AdSize SmartBanner = new AdSize(0, 50);
-
-        public AdSize(int width, int height)
-        {
-            Width = width;
-            Height = height;
-        }
-
-        public int Width { get; }
-        public int Height { get; }
+        public static readonly AdSize Banner = new AdSize();
     }
 
-    public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+    public enum AdPosition { Bottom }
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     /// <summary>Loading reports OnAdLoaded (or OnAdFailedToLoad with no fill) before returning.</summary>
     public abstract class AdBase
     {
-        protected readonly string adUnitId;
         protected bool loaded;
-
-        protected AdBase(string adUnitId)
-        {
-            this.adUnitId = adUnitId;
-        }
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
 
         public void LoadAd(AdRequest request)
@@ -77,12 +57,10 @@ namespace GoogleMobileAds.Api
             if (loaded)
                 OnAdLoaded?.Invoke(this, EventArgs.Empty);
             else
-                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
         }
 
         public bool IsLoaded() => loaded;
-
-        public void Destroy() => loaded = false;
 
         /// <summary>A loaded full-screen ad opens, runs between, closes and is used up.</summary>
         protected void ShowFullScreen(string kind, Action between)
@@ -91,7 +69,6 @@ namespace GoogleMobileAds.Api
                 return;
             loaded = false;
             MobileAds.Log.Add(kind + " shown");
-            OnAdOpening?.Invoke(this, EventArgs.Empty);
             between?.Invoke();
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
@@ -99,7 +76,7 @@ namespace GoogleMobileAds.Api
 
     public class BannerView : AdBase
     {
-        public BannerView(string adUnitId, AdSize adSize, AdPosition position) : base(adUnitId)
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
         }
 
@@ -110,7 +87,7 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd : AdBase
     {
-        public InterstitialAd(string adUnitId) : base(adUnitId)
+        public InterstitialAd(string adUnitId)
         {
         }
 
@@ -119,7 +96,7 @@ namespace GoogleMobileAds.Api
 
     public class RewardedAd : AdBase
     {
-        public RewardedAd(string adUnitId) : base(adUnitId)
+        public RewardedAd(string adUnitId)
         {
         }
 
@@ -128,7 +105,7 @@ namespace GoogleMobileAds.Api
         public void Show() => ShowFullScreen("rewarded", () =>
         {
             MobileAds.Log.Add("rewarded earned");
-            OnUserEarnedReward?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+            OnUserEarnedReward?.Invoke(this, new Reward());
         });
     }
 }

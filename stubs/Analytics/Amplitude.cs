@@ -7,9 +7,9 @@ namespace Amplitude
     {
         public static AmplitudeClient Instance { get; } = new AmplitudeClient();
 
-        public string ApiKey { get; private set; }
-
-        public void init(string apiKey) => ApiKey = apiKey;
+        public void init(string apiKey)
+        {
+        }
 
         public void logEvent(string eventType, IDictionary<string, object> eventProperties = null) => AnalyticsLog.Add("Amplitude", eventType, eventProperties);
     }

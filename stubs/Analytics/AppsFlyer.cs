@@ -6,9 +6,9 @@ namespace AppsFlyerSDK
 {
     public static class AppsFlyer
     {
-        public static string DevKey { get; private set; }
-
-        public static void initSDK(string devKey, string appID) => DevKey = devKey;
+        public static void initSDK(string devKey, string appID)
+        {
+        }
 
         public static void startSDK()
         {

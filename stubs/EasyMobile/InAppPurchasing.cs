@@ -5,16 +5,12 @@ using UnityEngine.Purchasing;
 
 namespace EasyMobile
 {
-    public enum IAPProductType { Consumable, NonConsumable, Subscription }
-
     /// <summary>A product of the catalogue as EasyMobile's settings list it.</summary>
     public class IAPProduct
     {
         public string Name;
         public string Id;
-        public IAPProductType Type;
         public string Price;
-        public string Description;
     }
 
     /// <summary>
@@ -26,7 +22,7 @@ namespace EasyMobile
         /// <summary>The catalogue (the game's EasyMobile settings): one subscription.</summary>
         public static List<IAPProduct> Products = new List<IAPProduct>
         {
-            new IAPProduct { Name = "royal", Id = "royal_weekly", Type = IAPProductType.Subscription, Price = "7.49 $", Description = "Royal subscription" }
+            new IAPProduct { Name = "royal", Id = "royal_weekly", Price = "7.49 $" }
         };
 
         /// <summary>Setting: whether the store has initialised.</summary>
@@ -51,8 +47,7 @@ namespace EasyMobile
             IAPProduct p = GetIAPProductByName(productName);
             if (!StoreReady || p == null)
                 return null;
-            bool has = owned.ContainsKey(productName);
-            return new Product(new ProductDefinition(p.Id, (ProductType)p.Type), new ProductMetadata(p.Price, p.Name, p.Description), has, has ? "receipt:" + p.Id : null);
+            return new Product(new ProductDefinition(p.Id), new ProductMetadata(p.Price), owned.ContainsKey(productName));
         }
 
         public static void Purchase(string productName)
@@ -60,12 +55,10 @@ namespace EasyMobile
             PurchaseFailed?.Invoke(GetIAPProductByName(productName), StoreReady ? "Payment declined" : "Store not initialized");
         }
 
-        public static bool IsProductOwned(string productName) => owned.ContainsKey(productName);
-
         /// <summary>Null when the product has no receipt.</summary>
         public static SubscriptionInfo GetSubscriptionInfo(string productName)
         {
-            return owned.TryGetValue(productName, out DateTime expiry) ? new SubscriptionInfo(GetIAPProductByName(productName).Id, expiry) : null;
+            return owned.TryGetValue(productName, out DateTime expiry) ? new SubscriptionInfo(expiry) : null;
         }
 
         /// <summary>Test hook: the store reports the product bought, expiring at expiry.</summary>
@@ -82,66 +75,52 @@ namespace EasyMobile
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-
-    public enum Result { True, False, Unsupported }
+    public enum Result { True, False }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
 
         public string id { get; }
-        public ProductType type { get; }
     }
 
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, string title, string description)
+        public ProductMetadata(string priceString)
         {
             localizedPriceString = priceString;
-            localizedTitle = title;
-            localizedDescription = description;
         }
 
         public string localizedPriceString { get; }
-        public string localizedTitle { get; }
-        public string localizedDescription { get; }
     }
 
     public class Product
     {
-        public Product(ProductDefinition definition, ProductMetadata metadata, bool hasReceipt, string receipt)
+        public Product(ProductDefinition definition, ProductMetadata metadata, bool hasReceipt)
         {
             this.definition = definition;
             this.metadata = metadata;
             this.hasReceipt = hasReceipt;
-            this.receipt = receipt;
         }
 
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
         public bool hasReceipt { get; }
-        public string receipt { get; }
     }
 
     public class SubscriptionInfo
     {
-        private readonly string productId;
         private readonly DateTime expireDate;
 
-        public SubscriptionInfo(string productId, DateTime expireDate)
+        public SubscriptionInfo(DateTime expireDate)
         {
-            this.productId = productId;
             this.expireDate = expireDate;
         }
 
-        public string getProductId() => productId;
         public DateTime getExpireDate() => expireDate;
         public Result isSubscribed() => expireDate > DateTime.Now ? Result.True : Result.False;
-        public Result isExpired() => expireDate > DateTime.Now ? Result.False : Result.True;
     }
 }

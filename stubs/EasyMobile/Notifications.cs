@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace EasyMobile
 {
-    public enum NotificationRepeat { None, EveryMinute, EveryHour, EveryDay, EveryWeek }
+    public enum NotificationRepeat { None }
 
     public class NotificationContent
     {
@@ -18,7 +18,6 @@ namespace EasyMobile
         public string id;
         public NotificationContent content;
         public DateTime nextTriggerDate;
-        public NotificationRepeat repeat;
     }
 
     public static class Notifications
@@ -31,23 +30,17 @@ namespace EasyMobile
         private static int lastId;
 
         /// <summary>Returns the new notification's id.</summary>
-        public static string ScheduleLocalNotification(DateTime triggerDate, NotificationContent content) => Schedule(triggerDate, content, NotificationRepeat.None);
+        public static string ScheduleLocalNotification(TimeSpan delay, NotificationContent content, NotificationRepeat repeat) => Schedule(DateTime.Now + delay, content);
 
-        public static string ScheduleLocalNotification(TimeSpan delay, NotificationContent content, NotificationRepeat repeat) => Schedule(DateTime.Now + delay, content, repeat);
-
-        private static string Schedule(DateTime date, NotificationContent content, NotificationRepeat repeat)
+        private static string Schedule(DateTime date, NotificationContent content)
         {
-            NotificationRequest request = new NotificationRequest { id = (++lastId).ToString(), content = content, nextTriggerDate = date, repeat = repeat };
+            NotificationRequest request = new NotificationRequest { id = (++lastId).ToString(), content = content, nextTriggerDate = date };
             Pending.Add(request);
             return request.id;
         }
 
         public static void CancelPendingLocalNotification(string id) => Pending.RemoveAll(r => r.id == id);
 
-        public static void CancelAllPendingLocalNotifications() => Pending.Clear();
-
         public static void ClearAllDeliveredNotifications() => Delivered.Clear();
-
-        public static void GetPendingLocalNotifications(Action<NotificationRequest[]> callback) => callback(Pending.ToArray());
     }
 }

@@ -72,7 +72,6 @@ namespace LibraryServer
         public string LibraryJson { get; set; }
         /// <summary>Path and query of every request, in order.</summary>
         public ConcurrentQueue<string> Requests { get; } = new ConcurrentQueue<string>();
-        public bool IsRunning => listener.IsListening;
 
         /// <summary>Serves on the given port, or on a free one chosen now when it is 0.</summary>
         public static LibraryServerStandIn Start(string dataFolder = null, int port = 0) => new LibraryServerStandIn(dataFolder ?? DefaultDataFolder, port);

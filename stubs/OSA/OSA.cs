@@ -13,7 +13,6 @@ namespace Com.TheFallenGames.OSA.Core
         bool IsDragging { get; }
         Vector2 Velocity { get; set; }
         event Action<double> ScrollPositionChanged;
-        int GetItemsCount();
         void ResetItems(int itemsCount, bool contentPanEndEdgeStationary = false, bool keepVelocity = false);
         void InsertItems(int index, int itemsCount, bool contentPanEndEdgeStationary = false, bool keepVelocity = false);
         void RemoveItems(int index, int itemsCount, bool contentPanEndEdgeStationary = false, bool keepVelocity = false);
@@ -107,8 +106,6 @@ namespace Com.TheFallenGames.OSA.Core
         #endregion
 
         #region Items
-        public virtual int GetItemsCount() => itemsCount;
-
         public virtual void ResetItems(int itemsCount, bool contentPanEndEdgeStationary = false, bool keepVelocity = false)
         {
             ChangeItemsCount(itemsCount, contentPanEndEdgeStationary, keepVelocity);
@@ -166,12 +163,6 @@ namespace Com.TheFallenGames.OSA.Core
         {
             double max = MaxPosition;
             return max > 0 ? position / max : 0;
-        }
-
-        public virtual void SetNormalizedPosition(double normalizedPosition)
-        {
-            animating = false;
-            SetPosition(normalizedPosition * MaxPosition);
         }
 
         public double GetContentSize()

@@ -12,10 +12,8 @@ namespace UnityEngine
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject.m_Transform;
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
@@ -60,7 +58,6 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) => Coroutine.Stop(this, c => c.root == routine);
         public void StopCoroutine(Coroutine routine) => Coroutine.Stop(this, c => c == routine);
-        public void StopAllCoroutines() => Coroutine.Stop(this, c => true);
     }
 
     public class ScriptableObject : Object

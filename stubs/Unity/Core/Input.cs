@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Input (touches, mouse, keys) with setters for the host driver.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,8 +15,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Escape = 27, Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+        A = 97
     }
 
     public static class Input

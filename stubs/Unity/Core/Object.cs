@@ -44,8 +44,6 @@ namespace UnityEngine
             UnityHost.QueueDestroy(obj);
         }
 
-        public static void DontDestroyOnLoad(Object target) { }
-
         #endregion
 
         #region Instantiate

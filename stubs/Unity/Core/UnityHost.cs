@@ -25,7 +25,6 @@ namespace UnityEngine
         public static string ResourcesPath { get; set; }
         public static string Version { get; set; } = "1.0";
         public static RuntimePlatform Platform { get; set; } = RuntimePlatform.Android;
-        public static List<string> OpenedUrls { get; } = new List<string>();
 
         #region Frames
 
@@ -82,7 +81,6 @@ namespace UnityEngine
             PlayerPrefs.Unload();
             Time.Reset();
             Input.Reset();
-            OpenedUrls.Clear();
         }
 
         #endregion

@@ -7,27 +7,6 @@ namespace UnityEngine
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
 
-        /// <summary>The first enabled camera tagged "MainCamera", else the first enabled camera.</summary>
-        public static Camera main
-        {
-            get
-            {
-                Camera first = null;
-                foreach (var c in FindObjectsOfType<Camera>())
-                {
-                    if (c.enabled)
-                    {
-                        if (c.gameObject.CompareTag("MainCamera"))
-                        {
-                            return c;
-                        }
-                        first = first ?? c;
-                    }
-                }
-                return first;
-            }
-        }
-
         /// <summary>World units per screen pixel.</summary>
         private float UnitsPerPixel { get { return 2f * orthographicSize / pixelHeight; } }
 

@@ -16,9 +16,8 @@ namespace UnityEngine
 
     public sealed class CanvasRenderer : Component
     {
-        private float alpha = 1f;
-
-        public void SetAlpha(float alpha) => this.alpha = alpha;
-        public float GetAlpha() => alpha;
+        public void SetAlpha(float alpha)
+        {
+        }
     }
 }

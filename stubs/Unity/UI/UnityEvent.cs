@@ -64,8 +64,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
         /// <summary>Stand-in only: a listener as the scene would serialize it (copied on Instantiate).</summary>
         public void AddPersistentListener(UnityAction<T0> call) => AddPersistentCall(call);
 

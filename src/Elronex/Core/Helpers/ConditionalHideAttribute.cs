@@ -9,11 +9,8 @@ namespace Elronex.Core.Helpers
     [AttributeUsage(AttributeTargets.Field)]
     public class ConditionalHideAttribute : PropertyAttribute
     {
-        public readonly string ConditionalSourceField;
-
         public ConditionalHideAttribute(string conditionalSourceField)
         {
-            ConditionalSourceField = conditionalSourceField;
         }
     }
 }
