@@ -69,6 +69,7 @@ public class Playfield : Singleton<Playfield>
 
     private static string ItemName { get { return GameState.libraryItemName; } }
     private static string ProgressPath { get { return Path.Combine(Application.persistentDataPath, ItemName + ".png"); } }
+    private static bool IsComplete { get { return PlayerPrefs.GetString("item_status_" + ItemName, "none") == "complete"; } }
 
     private void Start()
     {
@@ -129,7 +130,7 @@ public class Playfield : Singleton<Playfield>
         GameController.instance.slider.gameObject.SetActive(true);
         // A tile whose colour is its own gray shows no paint in the image: it restores painted only
         // with the picture complete.
-        bool complete = PlayerPrefs.GetString("item_status_" + ItemName, "none") == "complete";
+        bool complete = IsComplete;
         foreach (Tile tile in tiles)
         {
             if (complete || saved != null && Same(saved.GetPixel(tile.x, tile.y), tile.color) && !Same(GameState.grayImage.GetPixel(tile.x, tile.y), tile.color)) tile.ForcePaint(false, false);
@@ -236,7 +237,7 @@ public class Playfield : Singleton<Playfield>
     /// </summary>
     private void CheckComplete()
     {
-        if (tiles.Count == 0 || paintedTileCount < tiles.Count || PlayerPrefs.GetString("item_status_" + ItemName, "none") == "complete") return;
+        if (tiles.Count == 0 || paintedTileCount < tiles.Count || IsComplete) return;
         SaveProgress();
         GameController.instance.OnComplete(completeDelay, false);
     }

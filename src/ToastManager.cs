@@ -1,5 +1,5 @@
-using System.Collections;
 using Elronex.Core.Helpers;
+using Elronex.Core.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,13 +21,6 @@ public class ToastManager : Singleton<ToastManager>
         {
             StopCoroutine(hideRoutine);
         }
-        hideRoutine = StartCoroutine(HideRoutine(seconds));
-    }
-
-    private IEnumerator HideRoutine(float seconds)
-    {
-        yield return new WaitForSeconds(seconds);
-        toast.SetActive(false);
-        hideRoutine = null;
+        hideRoutine = Timer.Schedule(this, seconds, () => toast.SetActive(false));
     }
 }

@@ -31,13 +31,7 @@ public class BoardTests : GameTest
     private void Open()
     {
         foreach (bool gray in new[] { false, true })
-        {
-            Texture2D t = new Texture2D(4, 3, TextureFormat.RGBA32, false);
-            for (int y = 0; y < 3; y++)
-                for (int x = 0; x < 4; x++)
-                    t.SetPixel(x, y, Pixel(Rows[2 - y][x], gray));
-            File.WriteAllBytes(Path.Combine(Data, (gray ? "grayImage_" : "colorImage_") + Id + ".png"), t.EncodeToPNG());
-        }
+            WritePng((gray ? "grayImage_" : "colorImage_") + Id + ".png", 4, 3, (x, y) => Pixel(Rows[2 - y][x], gray));
         Scene.GameController.UseTutorial = false;
         Run(1f);
         if (Scene.Privacy.gameObject.activeInHierarchy)
@@ -56,13 +50,6 @@ public class BoardTests : GameTest
 
     private void Tap(int x, int y) => Touch(P(x, y));
 
-    private void Fingers(TouchPhase phase, params Vector2[] points)
-    {
-        Input.SetTouches(points.Select((p, i) => new Touch { fingerId = i, position = p, phase = phase }).ToArray());
-        Input.SetMouse(points[0], phase != TouchPhase.Ended);
-        UnityHost.Step();
-    }
-
     /// <summary>One finger: down at the first point, held, then moved through the others and lifted.</summary>
     private void Drag(float hold, params Vector2[] path)
     {
@@ -76,12 +63,7 @@ public class BoardTests : GameTest
 
     private void Pinch(float from, float to)
     {
-        Vector2 c = new Vector2(540, 960);
-        for (int s = 0; s <= 9; s++)
-        {
-            Vector2 half = new Vector2(Mathf.Lerp(from, to, Mathf.Min(s, 8) / 8f) / 2, 0);
-            Fingers(s == 0 ? TouchPhase.Began : s > 8 ? TouchPhase.Ended : TouchPhase.Moved, c - half, c + half);
-        }
+        Pinch(new Vector2(540, 960), from, to, 8);
         UnityHost.Step();
     }
 
@@ -131,8 +113,7 @@ public class BoardTests : GameTest
         Assert.False(GameState.continuousPaint);
 
         Board.SaveProgress();
-        Texture2D saved = new Texture2D(1, 1);
-        saved.LoadImage(File.ReadAllBytes(Path.Combine(Data, Id + ".png")));
+        Texture2D saved = LoadPng(Id);
         Assert.Equal((Color32)B, (Color32)saved.GetPixel(3, 2));
         Assert.Equal((Color32)Pixel('R', true), (Color32)saved.GetPixel(1, 2));
         Assert.Equal("progress", PlayerPrefs.GetString("item_status_" + Id));

@@ -16,7 +16,7 @@ public class ComponentTests : GameTest
     [Fact]
     public void ProgressCircleFillsByStepsAndToValuesOverFrames()
     {
-        GameObject go = Inactive("Circle", null);
+        GameObject go = Inactive("Circle");
         Image image = go.AddComponent<Image>();
         image.fillAmount = 0.7f;
         ProgressCircle circle = go.AddComponent<ProgressCircle>();
@@ -67,9 +67,7 @@ public class ComponentTests : GameTest
     [Fact]
     public void IndicatorPanelSelectsRecoloursAndInverts()
     {
-        GameObject prefabs = Inactive("Prefabs", null);
-        GameObject square = new GameObject("Square", typeof(RectTransform));
-        square.transform.SetParent(prefabs.transform);
+        GameObject square = Prefab("Square");
         square.AddComponent<Image>();
         SceneBuilder.Set(square.AddComponent<IndicatorSquare>(), "shiftTime", 0.2f);
         IndicatorPanel panel = Panel(square);
@@ -106,9 +104,7 @@ public class ComponentTests : GameTest
     [Fact]
     public void BlobsGrowFromThePoolAndReportTheirBatch()
     {
-        GameObject prefabs = Inactive("Prefabs", null);
-        GameObject blobView = new GameObject("Blob", typeof(RectTransform));
-        blobView.transform.SetParent(prefabs.transform);
+        GameObject blobView = Prefab("Blob");
         Blob prefab = blobView.AddComponent<Blob>();
         SceneBuilder.Set(prefab, "image", blobView.AddComponent<Image>());
         BlobController blobs = new GameObject("Blobs").AddComponent<BlobController>();
@@ -164,13 +160,7 @@ public class ComponentTests : GameTest
     public void ImagesLoadFromFilesInTheOrderAsked()
     {
         int[] sizes = { 40, 3, 7 };
-        List<string> paths = sizes.Select(n =>
-        {
-            Texture2D t = new Texture2D(n, 1);
-            string path = Path.Combine(Data, "image" + n + ".png");
-            File.WriteAllBytes(path, t.EncodeToPNG());
-            return path;
-        }).ToList();
+        List<string> paths = sizes.Select(n => WritePng("image" + n + ".png", n, 1, (x, y) => default)).ToList();
         List<Texture2D> loaded = new List<Texture2D>();
         List<ImageType> types = new List<ImageType>();
         ImageType[] asked = { ImageType.Gray, ImageType.Progress, ImageType.Color };
@@ -199,11 +189,18 @@ public class ComponentTests : GameTest
         return panel;
     }
 
-    private static GameObject Inactive(string name, Transform parent)
+    private static GameObject Inactive(string name)
     {
         GameObject go = new GameObject(name);
-        go.transform.SetParent(parent);
         go.SetActive(false);
+        return go;
+    }
+
+    /// <summary>An object under an inactive parent, as a prefab is.</summary>
+    private static GameObject Prefab(string name)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(Inactive("Prefabs").transform);
         return go;
     }
 }

@@ -25,14 +25,14 @@ public class CreateShareTests : GameTest
     public void GalleryImageBecomesAPictureListedInCreateAndOpened()
     {
         // The centre square of a wide photo, transparency counting as white.
-        Photo("gallery/photo.png", 128, 64, (x, y) => x < 32 || x >= 96 ? Green : x < 64 ? (y < 32 ? Red : Blue) : (y < 32 ? Clear : White));
+        WritePng("gallery/photo.png", 128, 64, (x, y) => x < 32 || x >= 96 ? Green : x < 64 ? (y < 32 ? Red : Blue) : (y < 32 ? Clear : White));
         StartAndAccept();
         Click("CreateTab");
         Click("CreateFirst");
         Run(1f);
 
         string id = Assert.Single(Created());
-        Texture2D color = Load("colorImage_" + id), gray = Load("grayImage_" + id);
+        Texture2D color = LoadPng("colorImage_" + id), gray = LoadPng("grayImage_" + id);
         Assert.Equal(new[] { 32, 32 }, new[] { color.width, gray.height });
         Assert.Equal(new Color[] { Red, Blue, White, White }, new[] { color.GetPixel(0, 0), color.GetPixel(0, 31), color.GetPixel(31, 0), color.GetPixel(31, 31) });
         Assert.Equal(3, color.GetPixels().Distinct().Count());
@@ -54,19 +54,19 @@ public class CreateShareTests : GameTest
     public void CreateListKeepsItsButtonFirstAndEachPictureOnce()
     {
         StartAndAccept();
-        Photo("gallery/a.png", 8, 8, (x, y) => Red);
+        WritePng("gallery/a.png", 8, 8, (x, y) => Red);
         Click("CreateTab");
         Click("CreateFirst");
         Run(1f);
         Click("BackButton");
         Click("CreateTab");
-        Photo("gallery/b.png", 8, 8, (x, y) => x < 4 ? Blue : Green, DateTime.UtcNow.AddMinutes(1));
+        File.SetLastWriteTimeUtc(WritePng("gallery/b.png", 8, 8, (x, y) => x < 4 ? Blue : Green), DateTime.UtcNow.AddMinutes(1));
         Assert.True(CreateCell(0).Info.OnCreateButton);
         Assert.True(CreateCell(0).GetComponent<Button>().Click());
         Run(1f);
         List<string> ids = Created();
         Assert.Equal(2, ids.Distinct().Count());
-        Assert.Equal((Color)Blue, Load("colorImage_" + ids[1]).GetPixel(0, 0));
+        Assert.Equal((Color)Blue, LoadPng("colorImage_" + ids[1]).GetPixel(0, 0));
 
         Click("BackButton");
         Click("LibraryTab");
@@ -101,7 +101,7 @@ public class CreateShareTests : GameTest
     [Fact]
     public void CameraShotBecomesAPicture()
     {
-        WebCamTexture.FrameImagePath = Photo("frame.png", 64, 48, (x, y) => x < 32 ? Red : Blue);
+        WebCamTexture.FrameImagePath = WritePng("frame.png", 64, 48, (x, y) => x < 32 ? Red : Blue);
         try
         {
             StartAndAccept();
@@ -135,7 +135,7 @@ public class CreateShareTests : GameTest
             Assert.False(camera.IsActive);
             Assert.False(Scene.CameraScreen.activeSelf);
             string id = Assert.Single(Created());
-            Texture2D color = Load("colorImage_" + id);
+            Texture2D color = LoadPng("colorImage_" + id);
             Assert.Equal(new Color[] { Red, Blue }, new[] { color.GetPixel(0, 0), color.GetPixel(31, 31) });
             Assert.Equal(id, GameState.libraryItemName);
             Assert.True(Scene.MainCanvas.activeSelf);
@@ -179,10 +179,10 @@ public class CreateShareTests : GameTest
         Open("fish");
         Click("Color1");
         foreach (Tile tile in Scene.Playfield.tiles.Where(t => t.number == 1).ToList())
-            Touch(Scene.MainCamera.mainCamera.WorldToScreenPoint(tile.transform.position));
+            Touch(ScreenOf(tile));
         Click("FilterButton");
         Run(1f);
-        Texture2D progress = Load("fish"), gray = GameState.grayImage;
+        Texture2D progress = LoadPng("fish"), gray = GameState.grayImage;
         List<FilterImage> pixels = Pixels();
         Assert.Equal(gray.GetPixels().Count(c => c.a > 0 && c != Color.white), pixels.Count);
         float w = 1080f / gray.width, h = 1080f / gray.height;
@@ -219,23 +219,11 @@ public class CreateShareTests : GameTest
         Assert.Equal(centred.texture.GetPixel(0, 0), Shot(Scene.FilterManager.currentFilter).GetPixel(5, 5));
 
         Transform content = Scene.Filter.GetComponentInChildren<ScrollRect>().content;
-        Pinch(new Vector2(540, 1100), 100, 900);
+        Pinch(new Vector2(540, 1100), 100, 900, 30);
         Assert.Equal(4f, content.localScale.x);
-        Pinch(new Vector2(540, 1100), 900, 100);
+        Pinch(new Vector2(540, 1100), 900, 100, 30);
         Assert.Equal(1f, content.localScale.x);
         Assert.Empty(Errors);
-    }
-
-    private void Pinch(Vector2 centre, float from, float to)
-    {
-        for (int i = 0; i <= 31; i++)
-        {
-            float half = Mathf.Lerp(from, to, Mathf.Min(i, 30) / 30f) / 2;
-            TouchPhase phase = i == 0 ? TouchPhase.Began : i > 30 ? TouchPhase.Ended : TouchPhase.Moved;
-            Input.SetTouches(new Touch { fingerId = 0, position = centre - new Vector2(half, 0), phase = phase },
-                new Touch { fingerId = 1, position = centre + new Vector2(half, 0), phase = phase });
-            UnityHost.Step();
-        }
     }
 
     private List<string> Created()
@@ -265,9 +253,8 @@ public class CreateShareTests : GameTest
 
     private void Open(string id)
     {
-        Func<LibraryItem> cell = () => UnityEngine.Object.FindObjectsOfType<LibraryItem>().FirstOrDefault(i => i.Info != null && i.Info.ItemName == id);
-        Assert.True(RunUntil(() => cell() != null && File.Exists(Path.Combine(Data, "grayImage_" + id + ".png")), 10f));
-        Assert.True(cell().GetComponent<Button>().Click());
+        Assert.True(RunUntil(() => Cell(id) != null && File.Exists(Path.Combine(Data, "grayImage_" + id + ".png")), 10f));
+        Assert.True(Cell(id).GetComponent<Button>().Click());
         Assert.True(RunUntil(() => Scene.MainCanvas.activeSelf && Scene.Playfield.tiles.Count > 0));
     }
 
@@ -277,7 +264,7 @@ public class CreateShareTests : GameTest
         {
             Click("Color" + number.Key);
             foreach (Tile tile in number.ToList())
-                Touch(Scene.MainCamera.mainCamera.WorldToScreenPoint(tile.transform.position));
+                Touch(ScreenOf(tile));
         }
     }
 
@@ -288,25 +275,5 @@ public class CreateShareTests : GameTest
         shot.ReadPixels(new UnityEngine.Rect(0, 0, texture.width, texture.height), 0, 0);
         RenderTexture.active = null;
         return shot;
-    }
-
-    private string Photo(string file, int w, int h, Func<int, int, Color32> pixel, DateTime? time = null)
-    {
-        string path = Path.Combine(Data, file);
-        Texture2D t = new Texture2D(w, h);
-        for (int y = 0; y < h; y++)
-            for (int x = 0; x < w; x++)
-                t.SetPixel(x, y, pixel(x, y));
-        File.WriteAllBytes(path, t.EncodeToPNG());
-        if (time != null)
-            File.SetLastWriteTimeUtc(path, time.Value);
-        return path;
-    }
-
-    private Texture2D Load(string name)
-    {
-        Texture2D t = new Texture2D(2, 2);
-        Assert.True(t.LoadImage(File.ReadAllBytes(Path.Combine(Data, name + ".png"))));
-        return t;
     }
 }

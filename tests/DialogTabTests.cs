@@ -145,12 +145,11 @@ public class DialogTabTests : GameTest
 
     private string PaintOneTile(int picture)
     {
-        Click("Picture", picture);
-        Assert.True(RunUntil(() => Scene.Playfield.tiles.Count > 0));
+        OpenPicture(picture);
         Run(0.5f);
         Tile tile = Scene.Playfield.tiles[0];
         Click("Color" + tile.number);
-        Touch(Scene.MainCamera.mainCamera.WorldToScreenPoint(tile.transform.position));
+        Touch(ScreenOf(tile));
         Assert.True(tile.IsPainted);
         string id = GameState.libraryItemName;
         Click("BackButton");

@@ -3,7 +3,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using EasyMobile;
+using Elronex.ZALVALIN.Core;
 using GoogleMobileAds.Api;
 using LibraryServer;
 using UnityEngine;
@@ -58,13 +60,69 @@ public abstract class GameTest : IDisposable
     /// <summary>One finger down at the screen point for the given time, then up.</summary>
     protected void Touch(Vector2 point, float seconds = 0f)
     {
-        Input.SetTouches(new Touch { fingerId = 0, position = point, phase = TouchPhase.Began });
-        Input.SetMouse(point, true);
-        UnityHost.Step();
+        Fingers(TouchPhase.Began, point);
         Run(seconds);
-        Input.SetTouches(new Touch { fingerId = 0, position = point, phase = TouchPhase.Ended });
-        Input.SetMouse(point, false);
+        Fingers(TouchPhase.Ended, point);
+    }
+
+    /// <summary>Fingers 0, 1... at the points in that phase for one frame; the mouse follows the first.</summary>
+    protected void Fingers(TouchPhase phase, params Vector2[] points)
+    {
+        Input.SetTouches(points.Select((p, i) => new Touch { fingerId = i, position = p, phase = phase }).ToArray());
+        Input.SetMouse(points[0], phase != TouchPhase.Ended);
         UnityHost.Step();
+    }
+
+    /// <summary>Fingers down at their start points, held, moved to their end points over the frames, then lifted.</summary>
+    protected void Fingers(int frames, float hold, params (Vector2 from, Vector2 to)[] paths)
+    {
+        for (int i = 0; i <= frames + 1; i++)
+        {
+            Fingers(i == 0 ? TouchPhase.Began : i > frames ? TouchPhase.Ended : TouchPhase.Moved, paths.Select(p => Vector2.Lerp(p.from, p.to, (float)i / frames)).ToArray());
+            if (i == 0)
+                Run(hold);
+        }
+    }
+
+    /// <summary>Two fingers about the centre, spread from one distance apart to the other over the frames.</summary>
+    protected void Pinch(Vector2 centre, float from, float to, int frames)
+    {
+        Vector2 a = new Vector2(from / 2, 0), b = new Vector2(to / 2, 0);
+        Fingers(frames, 0f, (centre - a, centre - b), (centre + a, centre + b));
+    }
+
+    /// <summary>The screen point of a board tile.</summary>
+    protected Vector2 ScreenOf(Tile tile) => Scene.MainCamera.mainCamera.WorldToScreenPoint(tile.transform.position);
+
+    /// <summary>Clicks the n-th picture of the list and waits for its board.</summary>
+    protected void OpenPicture(int n = 1)
+    {
+        Click("Picture", n);
+        Assert.True(RunUntil(() => Scene.Playfield.tiles.Count > 0));
+    }
+
+    /// <summary>The shown library cell of the picture, if any.</summary>
+    protected static LibraryItem Cell(string id) =>
+        UnityEngine.Object.FindObjectsOfType<LibraryItem>().SingleOrDefault(c => c.isActiveAndEnabled && c.Info?.ItemName == id);
+
+    /// <summary>Writes a PNG of w x h pixels into the data folder; returns its path.</summary>
+    protected string WritePng(string file, int w, int h, Func<int, int, Color> pixel)
+    {
+        string path = Path.Combine(Data, file);
+        Texture2D t = new Texture2D(w, h);
+        for (int y = 0; y < h; y++)
+            for (int x = 0; x < w; x++)
+                t.SetPixel(x, y, pixel(x, y));
+        File.WriteAllBytes(path, t.EncodeToPNG());
+        return path;
+    }
+
+    /// <summary>The PNG of that name in the data folder.</summary>
+    protected Texture2D LoadPng(string name)
+    {
+        Texture2D t = new Texture2D(2, 2);
+        Assert.True(t.LoadImage(File.ReadAllBytes(Path.Combine(Data, name + ".png"))));
+        return t;
     }
 
     private void OnLog(string message, string stackTrace, LogType type)

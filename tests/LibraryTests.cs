@@ -25,9 +25,6 @@ public class LibraryTests : GameTest
     private static BasicScrollView Grid(string category) =>
         UnityEngine.Object.FindObjectsOfType<CategoryItem>().Single(c => c.isActiveAndEnabled && c.list.CategoriesType == category).list;
 
-    private static LibraryItem Cell(string id) =>
-        UnityEngine.Object.FindObjectsOfType<LibraryItem>().SingleOrDefault(c => c.isActiveAndEnabled && c.Info?.ItemName == id);
-
     private static Texture2D Thumb(string id) => Cell(id)?.transform.Find("Image").GetComponent<RawImage>().texture as Texture2D;
 
     private void Tap(string id)
@@ -293,11 +290,8 @@ public class LibraryTests : GameTest
     {
         StartAndAccept();
         Assert.True(RunUntil(() => Thumb("cat") != null));
-        byte[] gray = File.ReadAllBytes(Path.Combine(Data, "grayImage_cat.png"));
         Assert.True(File.Exists(Path.Combine(Data, "colorImage_cat.png")));
-        Texture2D expected = new Texture2D(0, 0);
-        expected.LoadImage(gray);
-        Assert.Equal(expected.GetPixels(), Thumb("cat").GetPixels());
+        Assert.Equal(LoadPng("grayImage_cat").GetPixels(), Thumb("cat").GetPixels());
 
         Restart();
         Assert.True(RunUntil(() => Thumb("cat") != null));
@@ -329,14 +323,23 @@ public class LibraryTests : GameTest
         Assert.False(Scene.MainCanvas.activeSelf);
         Assert.NotNull(Program.FindButton("Go Royal"));
 
-        Click("Watch video");
-        Run(1f);
+        // The button waits, loading, for the ad; its reward unlocks the picture.
+        Button watch = Program.FindButton("Watch video");
+        Assert.True(watch.Click());
+        Assert.False(watch.interactable);
+        Assert.True(watch.transform.Find("Loading").gameObject.activeSelf);
+        Assert.Equal("", PlayerPrefs.GetString("royal_items_ads"));
+        UnityHost.Step();
+        Assert.True(watch.interactable);
+        Assert.False(watch.transform.Find("Loading").gameObject.activeSelf);
         Assert.Equal("crown", PlayerPrefs.GetString("royal_items_ads"));
+        Run(1f);
         Assert.False(locked.activeSelf);
         Assert.False(Scene.MainCanvas.activeSelf);
         Tap("crown");
         Assert.True(Scene.MainCanvas.activeSelf);
         Assert.True(GameState.royalItem);
+        Assert.Empty(Errors);
     }
 
     [Fact]

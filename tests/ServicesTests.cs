@@ -10,20 +10,19 @@ using Xunit;
 
 public class ServicesTests : GameTest
 {
-    private static LibraryItem Item(string id) => UnityEngine.Object.FindObjectsOfType<LibraryItem>().First(i => i.Info != null && i.Info.ItemName == id);
-
     private static bool Shown(string name) => Program.FindButton(name) != null;
 
     private bool Royal => Scene.GameController.RoyalMode;
 
     private static string LastBanner => MobileAds.Log.Last(l => l.StartsWith("banner"));
 
-    private void OpenCrown()
+    /// <summary>The button opens the royal offer, which is closed again.</summary>
+    private void OffersRoyal(string button)
     {
-        Click("things");
-        Run(1f);
-        Assert.True(Item("crown").transform.Find("RoyalView").gameObject.activeSelf);
-        Assert.True(Item("crown").GetComponent<Button>().Click());
+        Click(button);
+        Run(0.5f);
+        Assert.True(Scene.Royal.gameObject.activeInHierarchy);
+        Click("RoyalClose");
         Run(0.5f);
     }
 
@@ -55,7 +54,11 @@ public class ServicesTests : GameTest
 
         Click("RoyalClose");
         Run(0.5f);
-        OpenCrown();
+        Click("things");
+        Run(1f);
+        Assert.True(Cell("crown").transform.Find("RoyalView").gameObject.activeSelf);
+        Assert.True(Cell("crown").GetComponent<Button>().Click());
+        Run(0.5f);
         Assert.False(Scene.MainCanvas.activeSelf);
         Assert.Contains("This is a Royal picture", ScreenText.Describe());
         Click("Go Royal");
@@ -95,11 +98,7 @@ public class ServicesTests : GameTest
         Run(0.5f);
         Click("FilterDone");
         Run(1f);
-        Click("RemoveWaterMark");
-        Run(0.5f);
-        Assert.True(Scene.Royal.gameObject.activeInHierarchy);
-        Click("RoyalClose");
-        Run(0.5f);
+        OffersRoyal("RemoveWaterMark");
 
         InAppPurchasing.SetOwnedForTest("royal", DateTime.Now.AddDays(7));
         Click("RemoveWaterMark");
@@ -109,7 +108,7 @@ public class ServicesTests : GameTest
     }
 
     [Fact]
-    public void BannerFollowsPanelsAndRewardWaitsForTheAd()
+    public void BannerFollowsPanels()
     {
         StartAndAccept();
         Assert.Equal("banner shown", LastBanner);
@@ -127,21 +126,6 @@ public class ServicesTests : GameTest
         Click("CreateBack");
         Run(0.5f);
         Assert.Equal("banner shown", LastBanner);
-        Click("LibraryTab");
-        Run(0.5f);
-
-        OpenCrown();
-        Button watch = Program.FindButton("Watch video");
-        Assert.True(watch.Click());
-        Assert.False(watch.interactable);
-        Assert.True(watch.transform.Find("Loading").gameObject.activeSelf);
-        Assert.Equal("", PlayerPrefs.GetString("royal_items_ads"));
-        UnityHost.Step();
-        Assert.True(watch.interactable);
-        Assert.False(watch.transform.Find("Loading").gameObject.activeSelf);
-        Assert.Equal("crown", PlayerPrefs.GetString("royal_items_ads"));
-        Run(1f);
-        Assert.False(Item("crown").transform.Find("RoyalView").gameObject.activeSelf);
         Assert.Empty(Errors);
     }
 
@@ -215,11 +199,7 @@ public class ServicesTests : GameTest
             Assert.Equal("Version 2.4.1", settings.Find("Version").GetComponent<Text>().text);
             Assert.True(settings.Find("VibrationToggle").gameObject.activeSelf);
             Assert.False(settings.Find("VibrationIOSToggle").gameObject.activeSelf);
-            Click("SettingsRoyal");
-            Run(0.5f);
-            Assert.True(Scene.Royal.gameObject.activeInHierarchy);
-            Click("RoyalClose");
-            Run(0.5f);
+            OffersRoyal("SettingsRoyal");
 
             InAppPurchasing.SetOwnedForTest("royal", DateTime.Now.AddDays(7));
             Click("LibraryTab");

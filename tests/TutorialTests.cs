@@ -8,8 +8,6 @@ public class TutorialTests : GameTest
 {
     private TutorialPanel Help => Object.FindObjectOfType<TutorialPanel>();
 
-    private Vector2 ScreenOf(Tile tile) => Scene.MainCamera.mainCamera.WorldToScreenPoint(tile.transform.position);
-
     private string[] Pages() => Help.GetComponentsInChildren<TutorialScreen>().Select(s => s.Name).ToArray();
 
     private int SelectedIndicator()
@@ -19,31 +17,12 @@ public class TutorialTests : GameTest
         return System.Array.FindIndex(squares, s => s.IsSelected);
     }
 
-    /// <summary>Fingers from their start points to their end points over the frames, then lifted.</summary>
-    private void Fingers(int frames, float holdSeconds, params (Vector2 from, Vector2 to)[] paths)
-    {
-        for (int i = 0; i <= frames + 1; i++)
-        {
-            TouchPhase phase = i == 0 ? TouchPhase.Began : i > frames ? TouchPhase.Ended : TouchPhase.Moved;
-            Input.SetTouches(paths.Select((p, n) => new Touch { fingerId = n, phase = phase, position = Vector2.Lerp(p.from, p.to, (float)i / frames) }).ToArray());
-            UnityHost.Step();
-            if (i == 0)
-                Run(holdSeconds);
-        }
-    }
-
     private void Swipe() => Fingers(10, 0, (new Vector2(900, 960), new Vector2(200, 960)));
-
-    private void OpenPicture()
-    {
-        StartAndAccept();
-        Click("Picture");
-        Assert.True(RunUntil(() => Scene.Playfield.tiles.Count > 0));
-    }
 
     [Fact]
     public void FirstPictureRunsTheInteractiveLesson()
     {
+        StartAndAccept();
         OpenPicture();
         Playfield board = Scene.Playfield;
         GameController game = Scene.GameController;

@@ -1,4 +1,5 @@
 using System.Collections;
+using Elronex.Core.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,18 +22,15 @@ namespace Transitions
 
         private static IEnumerator Fade(Graphic graphic, float target, float duration)
         {
-            Color color = graphic.color;
-            float start = color.a;
+            float start = graphic.color.a;
             float time = 0;
             while (time < duration)
             {
                 time += Time.deltaTime;
-                color.a = Mathf.Lerp(start, target, time / duration);
-                graphic.color = color;
+                graphic.SetAlpha(Mathf.Lerp(start, target, time / duration));
                 yield return null;
             }
-            color.a = target;
-            graphic.color = color;
+            graphic.SetAlpha(target);
         }
     }
 }

@@ -56,8 +56,8 @@ namespace UnityEngine
             return Coroutine.Start(this, routine);
         }
 
-        public void StopCoroutine(IEnumerator routine) => Coroutine.Stop(this, c => c.root == routine);
-        public void StopCoroutine(Coroutine routine) => Coroutine.Stop(this, c => c == routine);
+        public void StopCoroutine(IEnumerator routine) => Coroutine.Stop(c => c.owner == (object)this && c.root == routine);
+        public void StopCoroutine(Coroutine routine) => Coroutine.Stop(c => c.owner == (object)this && c == routine);
     }
 
     public class ScriptableObject : Object

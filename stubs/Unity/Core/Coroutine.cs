@@ -63,16 +63,10 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void Stop(MonoBehaviour owner, Predicate<Coroutine> match)
+        internal static void Stop(Predicate<Coroutine> match)
         {
             foreach (Coroutine co in running.ToArray())
-                if (co.owner == (object)owner && match(co)) co.Finish();
-        }
-
-        internal static void StopAll(Predicate<MonoBehaviour> match)
-        {
-            foreach (Coroutine co in running.ToArray())
-                if (match(co.owner)) co.Finish();
+                if (match(co)) co.Finish();
         }
 
         internal static void Clear() { running.Clear(); }

@@ -84,8 +84,8 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponentInChildren<T>() { List<T> l = Collect<T>(true, false, true); return l.Count > 0 ? l[0] : default; }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect<T>(true, includeInactive, false).ToArray();
+        public T GetComponentInChildren<T>() { List<T> l = Collect<T>(false, true); return l.Count > 0 ? l[0] : default; }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect<T>(includeInactive, false).ToArray();
 
         public T GetComponentInParent<T>()
         {
@@ -98,15 +98,15 @@ namespace UnityEngine
             return default;
         }
 
-        /// <summary>Components of T on this object (and its children, depth first), skipping inactive objects unless asked.</summary>
-        private List<T> Collect<T>(bool children, bool includeInactive, bool firstOnly)
+        /// <summary>Components of T on this object and its children, depth first, skipping inactive objects unless asked.</summary>
+        private List<T> Collect<T>(bool includeInactive, bool firstOnly)
         {
             List<T> result = new List<T>();
-            CollectInto(result, children, includeInactive, firstOnly);
+            CollectInto(result, includeInactive, firstOnly);
             return result;
         }
 
-        private void CollectInto<T>(List<T> result, bool children, bool includeInactive, bool firstOnly)
+        private void CollectInto<T>(List<T> result, bool includeInactive, bool firstOnly)
         {
             if (!includeInactive && !activeInHierarchy) return;
             foreach (Component c in components)
@@ -115,10 +115,9 @@ namespace UnityEngine
                     result.Add(t);
                     if (firstOnly) return;
                 }
-            if (!children) return;
             foreach (Transform child in m_Transform.children.ToArray())
             {
-                child.m_GameObject.CollectInto(result, true, includeInactive, firstOnly);
+                child.m_GameObject.CollectInto(result, includeInactive, firstOnly);
                 if (firstOnly && result.Count > 0) return;
             }
         }

@@ -73,6 +73,7 @@ namespace UnityEngine
         /// <summary>End of a frame: touch phases move on.</summary>
         internal static void EndFrame()
         {
+            if (touchList.Length == 0) return;
             List<Touch> next = new List<Touch>();
             foreach (Touch t in touchList)
             {

@@ -93,7 +93,7 @@ namespace UnityEngine
         {
             HashSet<GameObject> gone = new HashSet<GameObject>();
             DeactivateTree(go, gone);
-            Coroutine.StopAll(mb => gone.Contains(mb.m_GameObject));
+            Coroutine.Stop(c => gone.Contains(c.owner.m_GameObject));
         }
 
         private static void DeactivateTree(GameObject go, HashSet<GameObject> gone)
@@ -118,7 +118,7 @@ namespace UnityEngine
                     break;
                 case MonoBehaviour mb:
                     Disable(mb);
-                    Coroutine.Stop(mb, c => true);
+                    Coroutine.Stop(c => c.owner == (object)mb);
                     if (mb.awoken) Call(mb, "OnDestroy");
                     mb.destroyed = true;
                     mb.m_GameObject.components.Remove(mb);

@@ -97,6 +97,7 @@ namespace UnityEngine
 
         private static void ProcessDestroys()
         {
+            if (pendingDestroys.Count == 0) return;
             while (pendingDestroys.Count > 0)
             {
                 Object[] ready = pendingDestroys.ToArray();

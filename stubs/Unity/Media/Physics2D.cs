@@ -95,7 +95,7 @@ namespace UnityEngine
         /// <summary>Every enabled collider (triggers included) within radius of point.</summary>
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
         {
-            return Live().FindAll(c => c.Distance(point) < radius || c.Distance(point) == 0f).ToArray();
+            return Live().FindAll(c => c.Distance(point) is float d && (d < radius || d == 0f)).ToArray();
         }
 
         /// <summary>

@@ -41,17 +41,11 @@ namespace Elronex.Core.Networks
         /// </summary>
         public static IEnumerator InvokeUponDownload<T>(Action<T, string> callback, string url, string param)
         {
-            using (UnityWebRequest request = UnityWebRequest.Get(url))
+            return InvokeUponDownloadWithReportCallback<T>((result, report) =>
             {
-                yield return request.SendWebRequest();
-                T result;
-                if (request.result != UnityWebRequest.Result.Success || !TryParse(request.downloadHandler.text, out result))
-                {
-                    Debug.LogWarning("Request failed: " + url + " " + request.error);
-                    yield break;
-                }
-                callback(result, param);
-            }
+                if (report == RequestCallback.Correct)
+                    callback(result, param);
+            }, url);
         }
 
         private static bool TryParse<T>(string json, out T result)

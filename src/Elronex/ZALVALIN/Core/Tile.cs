@@ -71,7 +71,7 @@ namespace Elronex.ZALVALIN.Core
         /// </summary>
         public void TimedPaint(Vector3 position)
         {
-            StartCoroutine(Utility.InvokeDelayed(Vector3.Distance(position, transform.position) * delayPerUnit, () => ForcePaint(true, false)));
+            Timer.Schedule(this, Vector3.Distance(position, transform.position) * delayPerUnit, () => ForcePaint(true, false));
         }
     }
 }

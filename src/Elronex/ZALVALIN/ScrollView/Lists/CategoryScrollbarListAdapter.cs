@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using Elronex.Core.Utilities;
 using Com.TheFallenGames.OSA.Core;
@@ -39,7 +38,7 @@ namespace Elronex.ZALVALIN.ScrollView.Lists
         public bool priority;
 
         private SimpleDataHelper<CategoryItemModel> data;
-        private IEnumerator priorityRoutine;
+        private Coroutine priorityRoutine;
 
         private SimpleDataHelper<CategoryItemModel> Data
         {
@@ -112,20 +111,12 @@ namespace Elronex.ZALVALIN.ScrollView.Lists
                 return;
             if (priorityRoutine != null)
                 StopCoroutine(priorityRoutine);
-            priorityRoutine = PriorityRoutine();
-            StartCoroutine(priorityRoutine);
+            priority = true;
+            priorityRoutine = Timer.Schedule(this, smoothDuration + 0.3f, () => priority = false);
             pages.ChangeImageSprite(pages.IndexCenterItem, index);
             pages.ChangeItemsPosition();
             pages.ScrollToPage(index);
             SmoothScrollTo(index, smoothDuration, 0.5f, 0.5f);
-        }
-
-        private IEnumerator PriorityRoutine()
-        {
-            priority = true;
-            yield return new WaitForSeconds(smoothDuration + 0.3f);
-            priority = false;
-            priorityRoutine = null;
         }
     }
 }
