@@ -466,35 +466,45 @@ namespace Elronex.ZALVALIN.Core
         }
 
         /// <summary>
-        /// Searches downward from currentTile, starting 2 rows below, for a tile that has 2 more
-        /// tiles directly to its right in the same row. Those 3 tiles are flagged for the demo.
+        /// Searches downward from currentTile, starting 2 rows below, for an unpainted tile that
+        /// has 2 more unpainted tiles directly to its right in the same row; when the column runs
+        /// out, the search goes on from the top of the next column (after the last, the first)
+        /// until currentTile's own column was searched whole. Those 3 tiles are flagged for the demo.
         /// </summary>
         private Tile GetLowerTile(Tile currentTile)
         {
             Tile lowerTile = null;
             int offset = 2;
             int maxTiles = 3;
+            int column = currentTile.x;
+            int columnsLeft = GameState.colorImage.width;
             var offsetTiles = new List<Tile>();
 
-            // Stops only when a tile was found and 3 in-row tiles were collected, or when the
-            // bound check below breaks out; on a break it may return null or a partial row.
+            // Stops only when a tile was found and 3 in-row tiles were collected, or when every
+            // column was searched; on that break it may return null or a tile without its row.
             while(lowerTile == null || offsetTiles.Count < maxTiles)
             {
                 if (currentTile.y - offset < 0)
                 {
-                    break;
+                    if (columnsLeft-- == 0)
+                    {
+                        break;
+                    }
+                    column = (column + 1) % GameState.colorImage.width;
+                    // The next column is searched from its top row.
+                    offset = currentTile.y - GameState.colorImage.height + 1;
                 }
 
-                lowerTile = FindTile(currentTile.x, currentTile.y - offset);
+                lowerTile = FindTile(column, currentTile.y - offset);
 
-                if (lowerTile != null)
+                if (lowerTile != null && !lowerTile.IsPainted)
                 {
                     offsetTiles = new List<Tile>();
                     offsetTiles.Add(lowerTile);
                     for (int i = 1; i < maxTiles; i++)
                     {
                         Tile side = FindTile(lowerTile.x + i, lowerTile.y);
-                        if (side != null)
+                        if (side != null && !side.IsPainted)
                         {
                             offsetTiles.Add(side);
                             if (offsetTiles.Count == maxTiles)
@@ -507,8 +517,8 @@ namespace Elronex.ZALVALIN.Core
                         }
                         else
                         {
-                            // A gap to the right rejects this row, so the search moves one row
-                            // further down.
+                            // A gap or a painted tile to the right rejects this row, so the
+                            // search moves one row further down.
                             offset++;
                             break;
                         }
