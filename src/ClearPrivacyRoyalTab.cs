@@ -1,4 +1,3 @@
-using AmplitudeSDKWrapper;
 using Elronex.Core.Helpers;
 
 public class ClearPrivacyRoyalTab : Panel

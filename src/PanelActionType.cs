@@ -1,9 +1,8 @@
 /// <summary>
-/// When a panel's open or close action runs around its slide: before it, after it, or both.
+/// When a panel's open or close action runs around its slide: before it or after it.
 /// </summary>
 public enum PanelActionType
 {
     Pre,
-    Post,
-    PreAndPost
+    Post
 }

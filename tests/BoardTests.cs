@@ -129,7 +129,6 @@ public class BoardTests : GameTest
         Assert.True(RunUntil(() => DialogShows("Congratulations!"), 3f));
         Click("Share");
         Assert.True(RunUntil(() => Scene.Share.gameObject.activeInHierarchy, 2f));
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -153,7 +152,6 @@ public class BoardTests : GameTest
         Board.CanPaint = true;
         Tap(1, 1);
         Assert.Equal(1, Board.paintedTileCount);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -173,7 +171,6 @@ public class BoardTests : GameTest
         Click("DialogClose");
         Run(2f);
         Assert.False(Scene.DialogPanel.gameObject.activeInHierarchy);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -212,7 +209,6 @@ public class BoardTests : GameTest
         UnityHost.Step();
         Assert.Equal(full, Cam.orthographicSize, 3);
         Assert.Equal(0, Cam.transform.position.x, 3);
-        Assert.Empty(Errors);
     }
 
     private int Amount(Playfield.BrushType type) => Scene.GameController.PlayerData.GetBrushAmount(type);
@@ -262,7 +258,6 @@ public class BoardTests : GameTest
         Run(1f);
         Assert.NotNull(Program.FindButton("BrushOpen"));
         Assert.Null(Program.FindButton("BrushClose"));
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -286,7 +281,6 @@ public class BoardTests : GameTest
         Assert.Equal(3, Painted(1));
         Assert.False(T(1, 0).IsPainted);
         Assert.Equal(1, Amount(Playfield.BrushType.Filler));
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -332,7 +326,6 @@ public class BoardTests : GameTest
         Assert.Equal(4, Amount(Playfield.BrushType.Splasher));
         Assert.Equal(8, Amount(Playfield.BrushType.Finder));
         Assert.Equal("5", AmountText("Filler"));
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -380,6 +373,5 @@ public class BoardTests : GameTest
         Scene.GameController.OnLibraryItemClicked(Id);
         Run(0.5f);
         Assert.Equal(10, Board.paintedTileCount);
-        Assert.Empty(Errors);
     }
 }

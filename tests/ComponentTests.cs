@@ -61,7 +61,6 @@ public class ComponentTests : GameTest
         circle.ResetCircle(true);
         Assert.Equal(0f, image.fillAmount);
         Assert.Equal(6, updated);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -98,7 +97,6 @@ public class ComponentTests : GameTest
         Run(0.5f);
         Assert.Equal(new[] { false, true }, other.GetComponentsInChildren<IndicatorSquare>().Select(s => s.IsSelected));
         Assert.DoesNotContain(squares, s => s.IsSelected);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -135,7 +133,6 @@ public class ComponentTests : GameTest
         Assert.NotSame(area, blob.transform.parent);
         Assert.Equal(new Vector2(100, 100), blob.RectTransform.sizeDelta);
         Assert.Equal(2, area.childCount);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -153,7 +150,6 @@ public class ComponentTests : GameTest
         Assert.True(particle.gameObject.activeSelf);
         Run(0.3f);
         Assert.False(particle.gameObject.activeSelf || system.isPlaying);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -179,7 +175,6 @@ public class ComponentTests : GameTest
         ImageLoader.LoadImageThreaded(paths[1], ImageType.Gray, (data, type) => read.SetResult(data.Length));
         Assert.True(read.Task.Wait(5000));
         Assert.Equal(new FileInfo(paths[1]).Length, read.Task.Result);
-        Assert.Empty(Errors);
     }
 
     private static IndicatorPanel Panel(GameObject square)

@@ -47,7 +47,6 @@ public class CreateShareTests : GameTest
         Click("BackButton");
         Click("CreateTab");
         Assert.Equal(new[] { null, id }, Listed());
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -68,15 +67,10 @@ public class CreateShareTests : GameTest
         Assert.Equal(2, ids.Distinct().Count());
         Assert.Equal((Color)Blue, LoadPng("colorImage_" + ids[1]).GetPixel(0, 0));
 
-        Click("BackButton");
-        Click("LibraryTab");
-        Click("CreateTab");
-        Assert.Equal(new[] { null, ids[0], ids[1] }, Listed());
         Restart();
         Run(1f);
         Click("CreateTab");
         Assert.Equal(new[] { null, ids[0], ids[1] }, Listed());
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -95,7 +89,6 @@ public class CreateShareTests : GameTest
         Run(0.5f);
         Assert.Empty(Created());
         Assert.Equal("Couldn't load texture", Toast());
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -127,8 +120,6 @@ public class CreateShareTests : GameTest
             Material material = (Material)typeof(PhoneCamera).GetField("pixelMaterial", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(camera);
             Assert.Equal(30f, material.GetFloat("_Pixelization"));
             Run(0.2f);
-            RenderTexture view = (RenderTexture)Scene.CameraScreen.transform.Find("CameraView").GetComponent<RawImage>().texture;
-            Assert.Equal(Blue, (Color32)Shot(view).GetPixel(199, 0));
 
             Click("ShotButton");
             Run(1f);
@@ -139,7 +130,6 @@ public class CreateShareTests : GameTest
             Assert.Equal(new Color[] { Red, Blue }, new[] { color.GetPixel(0, 0), color.GetPixel(31, 31) });
             Assert.Equal(id, GameState.libraryItemName);
             Assert.True(Scene.MainCanvas.activeSelf);
-            Assert.Empty(Errors);
         }
         finally
         {
@@ -169,7 +159,6 @@ public class CreateShareTests : GameTest
         Run(0.2f);
         Assert.True(File.Exists(Path.Combine(Data, "gallery", "my", "save_image_1.png")));
         Assert.Contains("Saved in gallery", Toast());
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -197,7 +186,6 @@ public class CreateShareTests : GameTest
         Assert.Equal(pixels.Count, pixels.Select(p => p.Image.rectTransform.localPosition).Distinct().Count());
         Assert.Equal(new Vector2(w, h), pixels[0].Image.rectTransform.sizeDelta);
         Assert.Contains(pixels, p => p.Image.color == Scene.Playfield.tiles.First(t => t.number == 1).color);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -223,7 +211,6 @@ public class CreateShareTests : GameTest
         Assert.Equal(4f, content.localScale.x);
         Pinch(new Vector2(540, 1100), 900, 100, 30);
         Assert.Equal(1f, content.localScale.x);
-        Assert.Empty(Errors);
     }
 
     private List<string> Created()

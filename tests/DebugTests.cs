@@ -37,5 +37,6 @@ public class DebugTests : GameTest
         Texture2D shot = (Texture2D)capture.image.texture;
         Assert.Equal((Screen.width, Screen.height), (shot.width, shot.height));
         Assert.Equal(2, Errors.Count);
+        Errors.Clear();
     }
 }

@@ -68,7 +68,6 @@ public class DialogTabTests : GameTest
         Assert.False(WindowOpen);
         Assert.All(copies, copy => Assert.True(copy == null));
         Assert.Empty(Dialog.Garbage);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -140,7 +139,6 @@ public class DialogTabTests : GameTest
         Assert.Empty(Works);
         Assert.Equal(("", ""), (PlayerPrefs.GetString("mywork_items"), PlayerPrefs.GetString("mycreate_items")));
         Assert.True(NoWork.activeInHierarchy);
-        Assert.Empty(Errors);
     }
 
     private string PaintOneTile(int picture)
@@ -184,7 +182,6 @@ public class DialogTabTests : GameTest
         Assert.False(Scene.Settings.gameObject.activeSelf);
         Assert.True(Selected("LibraryTab"));
         Assert.False(Selected("SettingsTab"));
-        Assert.Empty(Errors);
     }
 
     [Fact]

@@ -18,7 +18,7 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string Data = Path.Combine(Path.GetTempPath(), "pixelart-test-" + Guid.NewGuid().ToString("N"));
     protected readonly LibraryServerStandIn Server = LibraryServerStandIn.Start();
-    /// <summary>Exceptions and errors logged by the game (Unity logs them instead of throwing).</summary>
+    /// <summary>Exceptions and errors logged by the game (Unity logs them instead of throwing); a test that expects some clears them once checked, and none may be left at its end.</summary>
     protected readonly List<string> Errors = new List<string>();
     protected Scene Scene;
 
@@ -36,9 +36,25 @@ public abstract class GameTest : IDisposable
         Scene = SceneBuilder.Build(Data, Server.BaseUrl);
     }
 
-    protected void Run(float seconds) => UnityHost.RunSeconds(seconds);
+    /// <summary>Steps the frames that make up that many seconds.</summary>
+    protected void Run(float seconds)
+    {
+        int frames = (int)Math.Ceiling(seconds / UnityHost.FrameTime - 1e-3);
+        for (int i = 0; i < frames; i++)
+            UnityHost.Step();
+    }
 
-    protected bool RunUntil(Func<bool> condition, float maxSeconds = 5f) => UnityHost.RunUntil(condition, maxSeconds);
+    /// <summary>Steps until the condition holds (checked before each frame) or maxSeconds pass; returns whether it holds.</summary>
+    protected bool RunUntil(Func<bool> condition, float maxSeconds = 5f)
+    {
+        for (float t = 0f; t < maxSeconds; t += UnityHost.FrameTime)
+        {
+            if (condition())
+                return true;
+            UnityHost.Step();
+        }
+        return condition();
+    }
 
     /// <summary>Starts the game and accepts the privacy screen, as a first run does.</summary>
     protected void StartAndAccept()
@@ -143,9 +159,16 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
-        Reset();
-        Application.logMessageReceived -= OnLog;
-        Server.Stop();
-        try { Directory.Delete(Data, true); } catch (IOException) { }
+        try
+        {
+            Assert.Empty(Errors);
+        }
+        finally
+        {
+            Reset();
+            Application.logMessageReceived -= OnLog;
+            Server.Stop();
+            try { Directory.Delete(Data, true); } catch (IOException) { }
+        }
     }
 }

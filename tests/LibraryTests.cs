@@ -96,7 +96,6 @@ public class LibraryTests : GameTest
         Assert.Equal("/library?v=1", Server.Requests.Last(r => r.StartsWith("/library")));
         Assert.Equal(cache, PlayerPrefs.GetString("Library"));
         Assert.Equal(new[] { "animals", "things" }, Categories);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -115,7 +114,6 @@ public class LibraryTests : GameTest
         Assert.Equal(new[] { "animals", "things" }, Categories);
         Assert.False(Scene.MyWorksPanel.gameObject.activeSelf);
         Assert.True(Scene.Library.gameObject.activeSelf);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -158,7 +156,6 @@ public class LibraryTests : GameTest
         LibrarySection animals = Saved.sections[0];
         Assert.Equal(5, animals.items.Count);
         Assert.Equal("", animals.next);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -203,7 +200,6 @@ public class LibraryTests : GameTest
         Assert.Equal(0, Scene.CategoryPages.IndexCenterItem);
         Assert.True(Near(new Color(1f, 0.6f, 0.2f), Header("MainHeader").color));
         Assert.Equal("animals", Header("CurrentSprite").sprite.name);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -256,7 +252,6 @@ public class LibraryTests : GameTest
         Assert.Same(animals, Grid("animals"));
         Assert.Equal(0, animals.GetNormalizedPosition());
         Assert.Equal(1, Asked("/library?v=1"));
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -305,7 +300,6 @@ public class LibraryTests : GameTest
         Assert.False(Scene.HomeCanvas.activeSelf);
         Assert.True(Scene.MainCanvas.activeSelf);
         Assert.True(Scene.Board.activeSelf);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -339,7 +333,6 @@ public class LibraryTests : GameTest
         Tap("crown");
         Assert.True(Scene.MainCanvas.activeSelf);
         Assert.True(GameState.royalItem);
-        Assert.Empty(Errors);
     }
 
     [Fact]

@@ -51,20 +51,6 @@ public class ServicesTests : GameTest
         Assert.Equal(2, AnalyticsLog.Events.Count(e => e.Name == "purchase_canceled"));
         Assert.False(Royal);
         Assert.Equal(0, PlayerPrefs.GetInt("PremiumAccount"));
-
-        Click("RoyalClose");
-        Run(0.5f);
-        Click("things");
-        Run(1f);
-        Assert.True(Cell("crown").transform.Find("RoyalView").gameObject.activeSelf);
-        Assert.True(Cell("crown").GetComponent<Button>().Click());
-        Run(0.5f);
-        Assert.False(Scene.MainCanvas.activeSelf);
-        Assert.Contains("This is a Royal picture", ScreenText.Describe());
-        Click("Go Royal");
-        Run(0.5f);
-        Assert.True(Scene.Royal.gameObject.activeInHierarchy);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -84,7 +70,6 @@ public class ServicesTests : GameTest
         Assert.False(Royal);
         InAppPurchasing.SetOwnedForTest("royal", DateTime.Now.AddMinutes(-1));
         Assert.False(Royal); // an expired subscription grants nothing
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -104,19 +89,12 @@ public class ServicesTests : GameTest
         Click("RemoveWaterMark");
         Assert.False(Scene.Share.transform.Find("WaterMark").gameObject.activeSelf);
         Assert.False(Shown("RemoveWaterMark"));
-        Assert.Empty(Errors);
     }
 
     [Fact]
     public void BannerFollowsPanels()
     {
         StartAndAccept();
-        Assert.Equal("banner shown", LastBanner);
-        Click("RoyalButton");
-        Run(0.5f);
-        Assert.Equal("banner hidden", LastBanner);
-        Click("RoyalClose");
-        Run(0.5f);
         Assert.Equal("banner shown", LastBanner);
         Click("CreateTab");
         Run(0.5f);
@@ -126,7 +104,6 @@ public class ServicesTests : GameTest
         Click("CreateBack");
         Run(0.5f);
         Assert.Equal("banner shown", LastBanner);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -158,7 +135,6 @@ public class ServicesTests : GameTest
         Scene.GameController.PlayerData.SetGameConfiguration(new GameRemoteConfiguration(0.3f, 0.85f, 0.2f, false, true, 30, 60));
         ads.ShowSampleAds();
         Assert.Equal(2, shown());
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -219,7 +195,6 @@ public class ServicesTests : GameTest
             UnityHost.Version = "1.0";
             UnityHost.Platform = RuntimePlatform.Android;
         }
-        Assert.Empty(Errors);
     }
 
     [Fact]

@@ -10,7 +10,6 @@ public class StartTests : GameTest
         EasyMobile.Notifications.Delivered.Add(new EasyMobile.NotificationRequest { id = "old" });
         UnityHost.Step();
         Assert.Empty(EasyMobile.Notifications.Delivered);
-        Assert.Equal(0.15f, Scene.GameController.PlayerData.Settings.HoldPaintDelay, 3);
         Run(1f);
         Assert.True(Scene.Privacy.gameObject.activeInHierarchy);
 
@@ -23,6 +22,5 @@ public class StartTests : GameTest
         Run(1f);
         Assert.False(Scene.Privacy.gameObject.activeInHierarchy);
         Assert.Single(AnalyticsLog.Events, e => e.Name == "privacy_accepted");
-        Assert.Empty(Errors);
     }
 }

@@ -59,7 +59,6 @@ public class TutorialTests : GameTest
         Restart();
         UnityHost.Step();
         Assert.False(Scene.GameController.PlayerData.IsFirstTimePlaying);
-        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -85,7 +84,6 @@ public class TutorialTests : GameTest
         Run(0.1f);
         Assert.Null(Help);
         Assert.True(Scene.GameController.PlayerData.HasOpenedTools);
-        Assert.Empty(Errors);
     }
 
     [Fact]

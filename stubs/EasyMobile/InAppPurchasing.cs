@@ -25,15 +25,12 @@ namespace EasyMobile
             new IAPProduct { Name = "royal", Id = "royal_weekly", Price = "7.49 $" }
         };
 
-        /// <summary>Setting: whether the store has initialised.</summary>
-        public static bool StoreReady = true;
-
         private static readonly Dictionary<string, DateTime> owned = new Dictionary<string, DateTime>();
 
         public static event Action<IAPProduct> PurchaseCompleted;
         public static event Action<IAPProduct, string> PurchaseFailed;
 
-        public static bool IsInitialized() => StoreReady;
+        public static bool IsInitialized() => true;
 
         public static IAPProduct[] GetAllIAPProducts() => Products.ToArray();
 
@@ -41,18 +38,18 @@ namespace EasyMobile
 
         public static IAPProduct GetIAPProductById(string productId) => Products.Find(p => p.Id == productId);
 
-        /// <summary>The store's product (null when not initialised or not in the catalogue).</summary>
+        /// <summary>The store's product (null when not in the catalogue).</summary>
         public static Product GetProduct(string productName)
         {
             IAPProduct p = GetIAPProductByName(productName);
-            if (!StoreReady || p == null)
+            if (p == null)
                 return null;
             return new Product(new ProductDefinition(p.Id), new ProductMetadata(p.Price), owned.ContainsKey(productName));
         }
 
         public static void Purchase(string productName)
         {
-            PurchaseFailed?.Invoke(GetIAPProductByName(productName), StoreReady ? "Payment declined" : "Store not initialized");
+            PurchaseFailed?.Invoke(GetIAPProductByName(productName), "Payment declined");
         }
 
         /// <summary>Null when the product has no receipt.</summary>
@@ -64,11 +61,10 @@ namespace EasyMobile
         /// <summary>Test hook: the store reports the product bought, expiring at expiry.</summary>
         public static void SetOwnedForTest(string productName, DateTime expiry) => owned[productName] = expiry;
 
-        /// <summary>Test hook: nothing owned, store ready.</summary>
+        /// <summary>Test hook: nothing owned.</summary>
         public static void ResetForTest()
         {
             owned.Clear();
-            StoreReady = true;
         }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's player loop: the host driver that steps frames, plus the driver's settings and records.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -47,24 +46,6 @@ namespace UnityEngine
             Coroutine.ResumeAll(true);
             Input.EndFrame();
             ProcessDestroys();
-        }
-
-        public static void RunFrames(int n)
-        {
-            for (int i = 0; i < n; i++) Step();
-        }
-
-        public static void RunSeconds(float seconds) => RunFrames((int)Math.Ceiling(seconds / FrameTime - 1e-3));
-
-        /// <summary>Steps until the condition holds (checked before each frame) or maxSeconds pass; returns whether it holds.</summary>
-        public static bool RunUntil(Func<bool> condition, float maxSeconds)
-        {
-            for (float t = 0f; t < maxSeconds; t += FrameTime)
-            {
-                if (condition()) return true;
-                Step();
-            }
-            return condition();
         }
 
         /// <summary>Destroys every object and clears Time, Input, coroutines, PlayerPrefs memory and the records.</summary>

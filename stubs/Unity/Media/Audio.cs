@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioSource and AudioClip: nothing is heard; the sounds played are counted.
+// Stand-in for Unity's AudioSource and AudioClip: nothing is heard.
 namespace UnityEngine
 {
     public sealed class AudioClip : Object
@@ -7,12 +7,8 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        /// <summary>Stand-in record: how many sounds were played.</summary>
-        public int playCount { get; private set; }
-
         public void PlayOneShot(AudioClip clip)
         {
-            playCount++;
         }
     }
 }

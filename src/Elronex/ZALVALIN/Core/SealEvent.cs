@@ -8,16 +8,9 @@ namespace Elronex.ZALVALIN.Core
     /// </summary>
     public class SealEvent : MonoBehaviour
     {
-        private bool completed;
-
         public bool Completed
         {
-            get { return completed; }
-            set
-            {
-                completed = value;
-                GetComponent<Animator>().SetBool("Completed", value);
-            }
+            set { GetComponent<Animator>().SetBool("Completed", value); }
         }
     }
 }
