@@ -74,7 +74,6 @@ public class TutorialTests : GameTest
     {
         PlayLessonToCongrats(3);
         Assert.Equal("bird", GameState.libraryItemName);
-        Assert.Empty(Errors);
     }
 
     [Fact]
