@@ -9,6 +9,7 @@ using System.IO;
 using System.Threading;
 using LibraryServer;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Program
@@ -19,7 +20,8 @@ public static class Program
     /// <summary>
     /// Usage: dotnet run --project example [DATA_FOLDER] (default ./data), then commands:
     /// click NAME [N] (a button's name or label; N-th of them), tap X Y, hold X Y SECONDS,
-    /// drag X1 Y1 X2 Y2 SECONDS [HOLD], pinch X Y FROM TO SECONDS, key NAME, wait SECONDS, screen, quit.
+    /// drag X1 Y1 X2 Y2 SECONDS [HOLD], pinch X Y FROM TO SECONDS, swipe NAME DX DY SECONDS [N], key NAME,
+    /// wait SECONDS, screen, quit.
     /// </summary>
     public static int Main(string[] args)
     {
@@ -58,7 +60,7 @@ public static class Program
     /// <summary>
     /// Runs one command and a frame after it; false on quit.
     /// </summary>
-    private static bool Run(string[] words)
+    public static bool Run(string[] words)
     {
         if (words.Length == 0)
             return true;
@@ -112,6 +114,26 @@ public static class Program
                         Seconds(Number(words, 6));
                 }
                 break;
+            case "swipe":
+                // swipe NAME DX DY SECONDS [N]: the N-th active object of that name that handles drags
+                // gets begin-drag, a drag each frame and end-drag, as the event system delivers them.
+                string listName = words.Length > 1 ? words[1] : "";
+                IDragHandler list = FindDragHandler(listName, words.Length > 5 ? (int)Number(words, 5) : 1);
+                if (list == null)
+                {
+                    Console.WriteLine("no active list " + listName);
+                    return true;
+                }
+                int dragFrames = Mathf.Max(1, Mathf.RoundToInt(Number(words, 4) * 60));
+                PointerEventData e = new PointerEventData(null) { delta = new Vector2(Number(words, 2), Number(words, 3)) / dragFrames };
+                (list as IBeginDragHandler)?.OnBeginDrag(e);
+                for (int i = 0; i < dragFrames; i++)
+                {
+                    list.OnDrag(e);
+                    Frame();
+                }
+                (list as IEndDragHandler)?.OnEndDrag(e);
+                break;
             case "key":
                 // key NAME: the key held for one frame (GetKeyDown in it), e.g. key A.
                 if (words.Length < 2 || !Enum.TryParse(words[1], true, out KeyCode key))
@@ -127,7 +149,7 @@ public static class Program
                 Seconds(Number(words, 1));
                 return true;
             default:
-                Console.WriteLine("commands: click NAME [N], tap X Y, hold X Y SECONDS, drag X1 Y1 X2 Y2 SECONDS [HOLD], pinch X Y FROM TO SECONDS, key NAME, wait SECONDS, screen, quit");
+                Console.WriteLine("commands: click NAME [N], tap X Y, hold X Y SECONDS, drag X1 Y1 X2 Y2 SECONDS [HOLD], pinch X Y FROM TO SECONDS, swipe NAME DX DY SECONDS [N], key NAME, wait SECONDS, screen, quit");
                 return true;
         }
         Frame();
@@ -180,6 +202,18 @@ public static class Program
             if (go.transform.parent == null)
                 Collect(go.transform, name, byName, byLabel);
         List<Button> found = byName.Count > 0 ? byName : byLabel;
+        return n >= 1 && n <= found.Count ? found[n - 1] : null;
+    }
+
+    /// <summary>
+    /// The n-th active, enabled component (in hierarchy order) that handles drags on an object named NAME.
+    /// </summary>
+    private static IDragHandler FindDragHandler(string name, int n)
+    {
+        List<IDragHandler> found = new List<IDragHandler>();
+        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+            if (go.transform.parent == null)
+                found.AddRange(Array.FindAll(go.GetComponentsInChildren<IDragHandler>(), h => h is Behaviour b && b.enabled && b.name == name));
         return n >= 1 && n <= found.Count ? found[n - 1] : null;
     }
 

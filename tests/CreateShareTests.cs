@@ -276,4 +276,19 @@ public class CreateShareTests : GameTest
         RenderTexture.active = null;
         return shot;
     }
+
+    [Fact]
+    public void TheDataFoldersCameraPngGivesTheShotItsColours()
+    {
+        WritePng("camera.png", 64, 48, (x, y) => x < 32 ? Red : Green);
+        StartAndAccept();
+        Click("CreateTab");
+        Run(0.5f);
+        Click("NewPicture");
+        Run(0.5f);
+        Click("CameraButton");
+        Click("ShotButton");
+        Assert.True(RunUntil(() => Scene.Playfield.tiles.Count > 0));
+        Assert.Equal(new Color[] { Red, Green }, Scene.MainCanvas.GetComponentsInChildren<ColorButton>().Select(b => b.Color));
+    }
 }

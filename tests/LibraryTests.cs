@@ -354,4 +354,28 @@ public class LibraryTests : GameTest
         Assert.True(Scene.MainCanvas.activeSelf);
         Assert.Equal("fish", GameState.libraryItemName);
     }
+
+    [Fact]
+    public void ASwipeUpTheGridBringsTheSecondPagesLastPictureIntoView()
+    {
+        StartAndAccept();
+        Assert.True(RunUntil(() => Grid("animals").LibraryItemContainer.Count == 5));
+        Assert.Null(Cell("snail"));
+        Program.Run("swipe Grid 0 1400 0.5".Split(' '));
+        Run(1f);
+        Assert.NotNull(Cell("snail"));
+    }
+
+    [Fact]
+    public void ASwipeLeftOnThePagesMovesToThingsAndTheHeaderFollows()
+    {
+        StartAndAccept();
+        Assert.True(RunUntil(Loaded));
+        Run(1f);
+        Program.Run("swipe CategoryPages -600 0 1".Split(' '));
+        Run(1f);
+        Assert.Equal(1, Scene.CategoryPages.IndexCenterItem);
+        Assert.True(Near(new Color(0.3f, 0.6f, 1f), Header("MainHeader").color));
+        Assert.Equal("things", Header("CurrentSprite").sprite.name);
+    }
 }

@@ -16,6 +16,13 @@ namespace GoogleMobileAds.Api
         /// <summary>What was shown, in order: "banner shown", "banner hidden", "interstitial shown", "rewarded shown", "rewarded earned".</summary>
         public static readonly List<string> Log = new List<string>();
 
+        /// <summary>Adds to Log and writes the line to standard output.</summary>
+        internal static void Record(string what)
+        {
+            Log.Add(what);
+            Console.WriteLine("[Ads] " + what);
+        }
+
         public static void Initialize(Action<InitializationStatus> initCompleteAction) => initCompleteAction?.Invoke(new InitializationStatus());
     }
 
@@ -68,7 +75,7 @@ namespace GoogleMobileAds.Api
             if (!loaded)
                 return;
             loaded = false;
-            MobileAds.Log.Add(kind + " shown");
+            MobileAds.Record(kind + " shown");
             between?.Invoke();
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
@@ -80,9 +87,9 @@ namespace GoogleMobileAds.Api
         {
         }
 
-        public void Show() => MobileAds.Log.Add("banner shown");
+        public void Show() => MobileAds.Record("banner shown");
 
-        public void Hide() => MobileAds.Log.Add("banner hidden");
+        public void Hide() => MobileAds.Record("banner hidden");
     }
 
     public class InterstitialAd : AdBase
@@ -104,7 +111,7 @@ namespace GoogleMobileAds.Api
 
         public void Show() => ShowFullScreen("rewarded", () =>
         {
-            MobileAds.Log.Add("rewarded earned");
+            MobileAds.Record("rewarded earned");
             OnUserEarnedReward?.Invoke(this, new Reward());
         });
     }

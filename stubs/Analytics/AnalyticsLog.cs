@@ -1,5 +1,7 @@
 // Stand-in record of what the analytics SDKs (Amplitude, AppsFlyer) would send: every event with its properties, for tests.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 
 public static class AnalyticsLog
 {
@@ -19,6 +21,8 @@ public static class AnalyticsLog
 
     internal static void Add(string sdk, string name, IDictionary<string, object> properties)
     {
-        Events.Add(new Entry { Sdk = sdk, Name = name, Properties = properties == null ? new Dictionary<string, object>() : new Dictionary<string, object>(properties) });
+        Entry entry = new Entry { Sdk = sdk, Name = name, Properties = properties == null ? new Dictionary<string, object>() : new Dictionary<string, object>(properties) };
+        Events.Add(entry);
+        Console.WriteLine(string.Join(" ", new[] { "[Analytics]", sdk, name }.Concat(entry.Properties.Select(p => p.Key + "=" + p.Value))));
     }
 }

@@ -36,10 +36,15 @@ namespace EasyMobile
         {
             NotificationRequest request = new NotificationRequest { id = (++lastId).ToString(), content = content, nextTriggerDate = date };
             Pending.Add(request);
+            Console.WriteLine($"[Notification] scheduled {request.id} {date:yyyy-MM-dd HH:mm} {content.title}");
             return request.id;
         }
 
-        public static void CancelPendingLocalNotification(string id) => Pending.RemoveAll(r => r.id == id);
+        public static void CancelPendingLocalNotification(string id)
+        {
+            Pending.RemoveAll(r => r.id == id);
+            Console.WriteLine("[Notification] cancelled " + id);
+        }
 
         public static void ClearAllDeliveredNotifications() => Delivered.Clear();
     }
