@@ -94,47 +94,41 @@ public class CreateShareTests : GameTest
     [Fact]
     public void CameraShotBecomesAPicture()
     {
-        WebCamTexture.FrameImagePath = WritePng("frame.png", 64, 48, (x, y) => x < 32 ? Red : Blue);
-        try
-        {
-            StartAndAccept();
-            PhoneCamera camera = Scene.PhoneCamera;
-            Click("CreateTab");
-            Run(0.5f);
-            Click("NewPicture");
-            Run(0.5f);
-            Click("CameraButton");
-            Assert.True(camera.IsActive);
-            Assert.Equal(CameraMode.BackCamera, camera.CurrentMode);
-            Click("CameraBack");
-            Assert.False(camera.IsActive);
-            Assert.False(Scene.CameraScreen.activeSelf);
-            Assert.True(Scene.CreateEdit.gameObject.activeInHierarchy);
+        WritePng("camera.png", 64, 48, (x, y) => x < 32 ? Red : Blue);
+        StartAndAccept();
+        PhoneCamera camera = Scene.PhoneCamera;
+        Click("CreateTab");
+        Run(0.5f);
+        Click("NewPicture");
+        Run(0.5f);
+        Click("CameraButton");
+        Assert.True(camera.IsActive);
+        Assert.Equal(CameraMode.BackCamera, camera.CurrentMode);
+        Click("CameraBack");
+        Assert.False(camera.IsActive);
+        Assert.False(Scene.CameraScreen.activeSelf);
+        Assert.True(Scene.CreateEdit.gameObject.activeInHierarchy);
 
-            Click("CameraButton");
-            Click("SwitchCamera");
-            Assert.Equal(CameraMode.FrontCamera, camera.CurrentMode);
-            Slider slider = Scene.CameraScreen.GetComponentInChildren<Slider>();
-            Assert.Equal(55f, slider.value);
-            slider.value = 30;
-            Material material = (Material)typeof(PhoneCamera).GetField("pixelMaterial", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(camera);
-            Assert.Equal(30f, material.GetFloat("_Pixelization"));
-            Run(0.2f);
+        Click("CameraButton");
+        Click("SwitchCamera");
+        Assert.Equal(CameraMode.FrontCamera, camera.CurrentMode);
+        Slider slider = Scene.CameraScreen.GetComponentInChildren<Slider>();
+        Assert.Equal(55f, slider.value);
+        slider.value = 30;
+        Material material = (Material)typeof(PhoneCamera).GetField("pixelMaterial", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(camera);
+        Assert.Equal(30f, material.GetFloat("_Pixelization"));
+        Run(0.2f);
 
-            Click("ShotButton");
-            Run(1f);
-            Assert.False(camera.IsActive);
-            Assert.False(Scene.CameraScreen.activeSelf);
-            string id = Assert.Single(Created());
-            Texture2D color = LoadPng("colorImage_" + id);
-            Assert.Equal(new Color[] { Red, Blue }, new[] { color.GetPixel(0, 0), color.GetPixel(31, 31) });
-            Assert.Equal(id, GameState.libraryItemName);
-            Assert.True(Scene.MainCanvas.activeSelf);
-        }
-        finally
-        {
-            WebCamTexture.FrameImagePath = null;
-        }
+        Click("ShotButton");
+        Run(1f);
+        Assert.False(camera.IsActive);
+        Assert.False(Scene.CameraScreen.activeSelf);
+        string id = Assert.Single(Created());
+        Texture2D color = LoadPng("colorImage_" + id);
+        Assert.Equal(new Color[] { Red, Blue }, new[] { color.GetPixel(0, 0), color.GetPixel(31, 31) });
+        Assert.Equal(id, GameState.libraryItemName);
+        Assert.True(Scene.MainCanvas.activeSelf);
+        Assert.Equal(new Color[] { Red, Blue }, Scene.MainCanvas.GetComponentsInChildren<ColorButton>().Select(b => b.Color));
     }
 
     [Fact]
@@ -262,20 +256,5 @@ public class CreateShareTests : GameTest
         shot.ReadPixels(new UnityEngine.Rect(0, 0, texture.width, texture.height), 0, 0);
         RenderTexture.active = null;
         return shot;
-    }
-
-    [Fact]
-    public void TheDataFoldersCameraPngGivesTheShotItsColours()
-    {
-        WritePng("camera.png", 64, 48, (x, y) => x < 32 ? Red : Green);
-        StartAndAccept();
-        Click("CreateTab");
-        Run(0.5f);
-        Click("NewPicture");
-        Run(0.5f);
-        Click("CameraButton");
-        Click("ShotButton");
-        Assert.True(RunUntil(() => Scene.Playfield.tiles.Count > 0));
-        Assert.Equal(new Color[] { Red, Green }, Scene.MainCanvas.GetComponentsInChildren<ColorButton>().Select(b => b.Color));
     }
 }

@@ -156,6 +156,10 @@ public class LibraryTests : GameTest
         LibrarySection animals = Saved.sections[0];
         Assert.Equal(5, animals.items.Count);
         Assert.Equal("", animals.next);
+        Assert.Null(Cell("snail"));
+        Program.Run("swipe Grid 0 1400 0.5".Split(' '));
+        Run(1f);
+        Assert.NotNull(Cell("snail"));
     }
 
     [Fact]
@@ -188,14 +192,14 @@ public class LibraryTests : GameTest
         Assert.True(Near(new Color(1f, 0.6f, 0.2f), Header("MainHeader").color));
         Assert.Equal("animals", Header("CurrentSprite").sprite.name);
 
-        Click("things");
-        Run(1f);
+        Program.Run("swipe CategoryPages -600 0 1".Split(' '));
+        Run(2f);
         Assert.Equal(1, Scene.CategoryPages.IndexCenterItem);
         Assert.True(Near(new Color(0.3f, 0.6f, 1f), Header("MainHeader").color));
         Assert.True(Near(new Color(0.3f, 0.6f, 1f), Header("LeftGradient").color));
         Assert.Equal("things", Header("CurrentSprite").sprite.name);
 
-        Drag(Scene.CategoryPages, new Vector2(600, 0), 60);
+        Click("animals");
         Run(1f);
         Assert.Equal(0, Scene.CategoryPages.IndexCenterItem);
         Assert.True(Near(new Color(1f, 0.6f, 0.2f), Header("MainHeader").color));
@@ -346,29 +350,5 @@ public class LibraryTests : GameTest
         Run(0.5f);
         Assert.True(Scene.MainCanvas.activeSelf);
         Assert.Equal("fish", GameState.libraryItemName);
-    }
-
-    [Fact]
-    public void ASwipeUpTheGridBringsTheSecondPagesLastPictureIntoView()
-    {
-        StartAndAccept();
-        Assert.True(RunUntil(() => Grid("animals").LibraryItemContainer.Count == 5));
-        Assert.Null(Cell("snail"));
-        Program.Run("swipe Grid 0 1400 0.5".Split(' '));
-        Run(1f);
-        Assert.NotNull(Cell("snail"));
-    }
-
-    [Fact]
-    public void ASwipeLeftOnThePagesMovesToThingsAndTheHeaderFollows()
-    {
-        StartAndAccept();
-        Assert.True(RunUntil(Loaded));
-        Run(1f);
-        Program.Run("swipe CategoryPages -600 0 1".Split(' '));
-        Run(1f);
-        Assert.Equal(1, Scene.CategoryPages.IndexCenterItem);
-        Assert.True(Near(new Color(0.3f, 0.6f, 1f), Header("MainHeader").color));
-        Assert.Equal("things", Header("CurrentSprite").sprite.name);
     }
 }

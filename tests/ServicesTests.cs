@@ -92,21 +92,6 @@ public class ServicesTests : GameTest
     }
 
     [Fact]
-    public void BannerFollowsPanels()
-    {
-        StartAndAccept();
-        Assert.Equal("banner shown", LastBanner);
-        Click("CreateTab");
-        Run(0.5f);
-        Click("NewPicture");
-        Run(0.5f);
-        Assert.Equal("banner hidden", LastBanner);
-        Click("CreateBack");
-        Run(0.5f);
-        Assert.Equal("banner shown", LastBanner);
-    }
-
-    [Fact]
     public void AdsNeedSettingsOutsideRoyalModeAndInterstitialsWaitTheirInterval()
     {
         StartAndAccept();

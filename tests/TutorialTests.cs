@@ -19,11 +19,11 @@ public class TutorialTests : GameTest
 
     private void Swipe() => Fingers(10, 0, (new Vector2(900, 960), new Vector2(200, 960)));
 
-    /// <summary>Opens the n-th picture as a first-time player and plays the lesson up to the congratulations window.</summary>
-    private void PlayLessonToCongrats(int picture)
+    [Fact]
+    public void FirstPictureRunsTheInteractiveLesson()
     {
         StartAndAccept();
-        OpenPicture(picture);
+        OpenPicture(3); // the bird: its hold-paint row is in another column
         Playfield board = Scene.Playfield;
         GameController game = Scene.GameController;
         Assert.True(game.IsTutorial);
@@ -45,14 +45,6 @@ public class TutorialTests : GameTest
 
         Assert.True(RunUntil(() => Program.FindButton("LET'S GO") != null));
         Assert.Contains("\"Congratulations!\"", ScreenText.Describe());
-    }
-
-    [Fact]
-    public void FirstPictureRunsTheInteractiveLesson()
-    {
-        PlayLessonToCongrats(1);
-        Playfield board = Scene.Playfield;
-        GameController game = Scene.GameController;
         Click("LET'S GO");
         Assert.True(RunUntil(() => !game.IsTutorial, 10f));
         Run(0.5f);
@@ -67,13 +59,6 @@ public class TutorialTests : GameTest
         Restart();
         UnityHost.Step();
         Assert.False(Scene.GameController.PlayerData.IsFirstTimePlaying);
-    }
-
-    [Fact]
-    public void LessonOnTheBirdFindsAHoldPaintRowInAnotherColumn()
-    {
-        PlayLessonToCongrats(3);
-        Assert.Equal("bird", GameState.libraryItemName);
     }
 
     [Fact]

@@ -491,7 +491,6 @@ namespace Elronex.ZALVALIN.Core
                         break;
                     }
                     column = (column + 1) % GameState.colorImage.width;
-                    // The next column is searched from its top row.
                     offset = currentTile.y - GameState.colorImage.height + 1;
                 }
 
