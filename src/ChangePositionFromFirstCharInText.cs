@@ -6,7 +6,7 @@ public class ChangePositionFromFirstCharInText : MonoBehaviour
     /// <summary>
     /// Logs the pixel-adjusted rect edges of its Text every frame.
     /// </summary>
-    [SerializeField]private void Update()
+    private void Update()
     {
         Debug.Log(GetComponent<Text>().GetPixelAdjustedRect().left);
         Debug.Log(GetComponent<Text>().GetPixelAdjustedRect().right);

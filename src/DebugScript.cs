@@ -42,7 +42,7 @@ public class DebugScript : MonoBehaviour
     /// </summary>
     private static bool DoesCommandExist(string command)
     {
-        Process process = new Process();
+        using Process process = new Process();
 
         if (Application.platform == RuntimePlatform.WindowsEditor)
         {

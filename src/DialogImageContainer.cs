@@ -30,11 +30,11 @@ public class DialogImageContainer : DialogWindowElementContainer
 
         // Shrinks the image by the total padding, e.g. left 10, right 30 makes it 40 narrower.
         image.rectTransform.sizeDelta -= new Vector2(template.paddingImage.left + template.paddingImage.right, template.paddingImage.top + template.paddingImage.bottom);
-        // RectOffset fields are ints, so halving truncates: left 10, right 15 gives 2, not 2.5.
-        // Left 10, right 30 moves the image 10 to the right.
-        float paddingHorizontal = ((template.paddingImage.left <= template.paddingImage.right) ? (template.paddingImage.right - template.paddingImage.left) : (template.paddingImage.left - template.paddingImage.right)) / 2;
-        // Top 10, bottom 30 gives -10; the vertical result is never positive.
-        float paddingVertical = ((template.paddingImage.top <= template.paddingImage.bottom) ? (template.paddingImage.top - template.paddingImage.bottom) : (template.paddingImage.bottom - template.paddingImage.top)) / 2;
+        // RectOffset fields are ints, so halving truncates: left 10, right 15 gives -2, not -2.5.
+        // Left 10, right 30 moves the image 10 to the left.
+        float paddingHorizontal = (template.paddingImage.left - template.paddingImage.right) / 2;
+        // Top 10, bottom 30 moves the image 10 up.
+        float paddingVertical = (template.paddingImage.bottom - template.paddingImage.top) / 2;
 
         RectTransform rectTransform = image.rectTransform;
         rectTransform.localPosition += new Vector3(paddingHorizontal, paddingVertical, 0);

@@ -63,6 +63,11 @@ public class DialogTextContainer : DialogWindowElementContainer
         {
             texts[0].text = list[0];
         }
+        // Labels beyond the list are emptied, so a reused container shows no earlier dialog's text.
+        for (int i = list.Count; i < texts.Count; i++)
+        {
+            texts[i].text = string.Empty;
+        }
     }
 
     /// <summary>

@@ -181,6 +181,8 @@ public class FilterManager : Singleton<FilterManager>
             _filterImage.SetActive(true);
             filterImagesList.Add(_filterImage);
         }
+        // Only the pixels were needed; a texture read from the progress file is not kept.
+        if (_imageFromProgress != GameState.colorImage) Destroy(_imageFromProgress);
         content.pivot = new Vector2(0.5f, 0.5f);
     }
 
@@ -281,7 +283,7 @@ public class FilterManager : Singleton<FilterManager>
     {
         // ReadPixels needs the finished frame, so capture waits for end of frame.
         yield return new WaitForEndOfFrame();
-        imagePanelShare.texture = GetScreenshotOfArea(areaScreenshot,screenScreenshot,screenShot);
+        imagePanelShare.texture = GetScreenshotOfArea(areaScreenshot,screenScreenshot,ref screenShot);
         WindowManager.Instance.OpenPanel(shareTab);
     }
 
@@ -299,7 +301,7 @@ public class FilterManager : Singleton<FilterManager>
         var _returnActiveCloseObj = closeObj.activeInHierarchy;
         closeObj.SetActive(false);
         yield return new WaitForEndOfFrame();
-        Sharing.ShareTexture2D(GetScreenshotOfArea(areaShare,screenScreenshot,shareShot),fileName, LocalizationManager.Instance.GetLocalizedLine(pictureMessageKey),subject);
+        Sharing.ShareTexture2D(GetScreenshotOfArea(areaShare,screenScreenshot,ref shareShot),fileName, LocalizationManager.Instance.GetLocalizedLine(pictureMessageKey),subject);
         var _data = new Dictionary<string, object>();
         _data.Add("id", GameState.libraryItemName);
         AnalyticsManager.Instance.SendEventToAmplitude(AmplitudeEvents.picture_shared, _data);
@@ -331,24 +333,24 @@ public class FilterManager : Singleton<FilterManager>
         var _returnActiveCloseObj = closeObj.activeInHierarchy;
         closeObj.SetActive(false);
         yield return new WaitForEndOfFrame();
-        NativeGallery.SaveImageToGallery(GetScreenshotOfArea(areaShare,screenScreenshot, shareShot).EncodeToPNG(), "my",
+        NativeGallery.SaveImageToGallery(GetScreenshotOfArea(areaShare,screenScreenshot, ref shareShot).EncodeToPNG(), "my",
             "save_image_{0}.png",CallbackSave);
         if(_returnActiveCloseObj)
             closeObj.SetActive(true);
     }
     /// <summary>
-    /// The error argument is ignored, so the saved toast shows even when saving fails.
+    /// The saved toast shows only when saving succeeded; otherwise the toast shows the error.
     /// </summary>
     private void CallbackSave(string error)
     {
-        ToastManager.Instance.ShowMessage(LocalizationManager.Instance.GetLocalizedLine(savedNotificationKey), 1.5f);
+        ToastManager.Instance.ShowMessage(string.IsNullOrEmpty(error) ? LocalizationManager.Instance.GetLocalizedLine(savedNotificationKey) : error, 1.5f);
     }
 
     /// <summary>
     /// Copies the screen pixels under area, mapping its rect from screen's UI units to device
     /// pixels. Any previous texture passed in is destroyed first.
     /// </summary>
-    private Texture2D GetScreenshotOfArea(RectTransform area,RectTransform screen, Texture2D currentTexture)
+    private Texture2D GetScreenshotOfArea(RectTransform area,RectTransform screen, ref Texture2D currentTexture)
     {
         var _areaWidht = area.rect.width;
         var _screenWidht = screen.rect.width;

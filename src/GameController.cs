@@ -733,8 +733,8 @@ public class GameController : BaseController
 
 
     /// <summary>
-    /// Returns null when the file is missing. The 0×0 texture is resized by LoadImage to the PNG's
-    /// size.
+    /// Returns null when the file is missing or not an image. The 0×0 texture is resized by
+    /// LoadImage to the PNG's size.
     /// </summary>
     Texture2D PicturesFromLocal(string localPath)
     {
@@ -742,8 +742,7 @@ public class GameController : BaseController
         {
             byte[] fileData = File.ReadAllBytes(localPath);
             Texture2D tempTex = new Texture2D(0, 0, TextureFormat.RGBA32, false);
-            tempTex.LoadImage(fileData);
-            if (tempTex != null)
+            if (tempTex.LoadImage(fileData))
             {
                 // Point filtering keeps pixel edges sharp when zoomed.
                 tempTex.filterMode = FilterMode.Point; //point

@@ -10,6 +10,7 @@ public class TestScript : MonoBehaviour {
     private bool grab = false;
     private float offset = 50;
     public RawImage image;
+    private Texture2D texture;
 
 	// Update is called once per frame
 	void Update () {
@@ -22,9 +23,10 @@ public class TestScript : MonoBehaviour {
     {
 
         Debug.Log("oisafsd");
-        var texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
-        // The source rectangle is shifted 50 pixels left and down from the screen origin.
-        texture.ReadPixels(new Rect(-offset, -offset, Screen.width - offset, Screen.height - offset), 0, 0, false);
+        if (texture != null) Destroy(texture);
+        texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+        // The source rectangle leaves out the 50 pixels at the left and bottom screen edges.
+        texture.ReadPixels(new Rect(offset, offset, Screen.width - offset, Screen.height - offset), 0, 0, false);
         texture.Apply();
 
         if(image != null)

@@ -220,8 +220,8 @@ public class WindowManager : Singleton<WindowManager>
     }
 
     /// <summary>
-    /// The current panel closes when its button is not the pressed one. The pressed button's panel
-    /// opens unless it is already current.
+    /// The current panel closes when none of its buttons is the pressed one. The pressed button's
+    /// panel opens unless it is already current.
     /// </summary>
     private void SetPanelEnable(ButtonWithPanel button, GroupPanels group)
     {
@@ -231,7 +231,7 @@ public class WindowManager : Singleton<WindowManager>
             {
                 if (group.list[i].listButtons[j] != button)
                 {
-                    if (group.list[i].Panel == group.currentKeyPair.Panel)   // попробуй у путовой панели отколючить кнопку и панель
+                    if (group.list[i].Panel == group.currentKeyPair.Panel && !group.list[i].listButtons.Contains(button))   // попробуй у путовой панели отколючить кнопку и панель
                     {
                         DisablePanelandButton(group.list[i], group);
                     }

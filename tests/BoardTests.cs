@@ -219,6 +219,7 @@ public class BoardTests : GameTest
     public void BrushMenuFillerSplasherAndFinderEachTakeOne()
     {
         Open();
+        Vector3 rest = Program.FindButton("BrushOpen").transform.localPosition;
         Click("BrushOpen");
         Run(1.2f);
         Assert.NotNull(Program.FindButton("BrushClose"));
@@ -258,6 +259,7 @@ public class BoardTests : GameTest
         Run(1f);
         Assert.NotNull(Program.FindButton("BrushOpen"));
         Assert.Null(Program.FindButton("BrushClose"));
+        Assert.Equal(rest, Program.FindButton("BrushOpen").transform.localPosition);
     }
 
     [Fact]

@@ -61,6 +61,9 @@ public class ComponentTests : GameTest
         circle.ResetCircle(true);
         Assert.Equal(0f, image.fillAmount);
         Assert.Equal(6, updated);
+        circle.UpdateCircle();
+        Run(1f);
+        Assert.Equal(0.25f, image.fillAmount, 4);
     }
 
     [Fact]

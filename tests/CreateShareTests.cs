@@ -104,6 +104,8 @@ public class CreateShareTests : GameTest
         Click("CameraButton");
         Assert.True(camera.IsActive);
         Assert.Equal(CameraMode.BackCamera, camera.CurrentMode);
+        FieldInfo feed = typeof(PhoneCamera).GetField("cameraFeedback", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.Equal("Back Camera", ((WebCamTexture)feed.GetValue(camera)).deviceName);
         Click("CameraBack");
         Assert.False(camera.IsActive);
         Assert.False(Scene.CameraScreen.activeSelf);
@@ -112,6 +114,7 @@ public class CreateShareTests : GameTest
         Click("CameraButton");
         Click("SwitchCamera");
         Assert.Equal(CameraMode.FrontCamera, camera.CurrentMode);
+        Assert.Equal("Front Camera", ((WebCamTexture)feed.GetValue(camera)).deviceName);
         Slider slider = Scene.CameraScreen.GetComponentInChildren<Slider>();
         Assert.Equal(55f, slider.value);
         slider.value = 30;
@@ -199,6 +202,16 @@ public class CreateShareTests : GameTest
         Sprite centred = Scene.FilterManager.ListFilters.CenterItem.Image.sprite;
         Assert.NotSame(filters[0], centred);
         Assert.Equal(centred.texture.GetPixel(0, 0), Shot(Scene.FilterManager.currentFilter).GetPixel(5, 5));
+
+        // With room between the items, a click while none is at the centre still brings it there.
+        FilterListAdapter list = Scene.FilterManager.ListFilters;
+        list.Parameters.ContentSpacing = 100;
+        list.ScrollTo(0, 0.5f, 1.2f);
+        UnityHost.Step();
+        Assert.Null(list.CenterItem);
+        Click("FilterItem", 2);
+        Run(0.5f);
+        Assert.NotNull(list.CenterItem);
 
         Transform content = Scene.Filter.GetComponentInChildren<ScrollRect>().content;
         Pinch(new Vector2(540, 1100), 100, 900, 30);

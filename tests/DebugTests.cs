@@ -36,6 +36,7 @@ public class DebugTests : GameTest
         Input.SetKey(KeyCode.A, false);
         Texture2D shot = (Texture2D)capture.image.texture;
         Assert.Equal((Screen.width, Screen.height), (shot.width, shot.height));
+        Assert.Equal(new Color(0f, 0f, 0f), shot.GetPixel(0, 0));
         Assert.Equal(2, Errors.Count);
         Errors.Clear();
     }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Elronex.Core.Helpers;
 using Elronex.ZALVALIN.Core;
 using UnityEngine;
@@ -40,15 +41,18 @@ public class DialogTabTests : GameTest
         nowButton.actionAtEndOfWindowСlosing = false;
         DialogWindowElementContainerInfo laterButton = Block(TypesWindowElementContainer.Button, "Later");
         laterButton.action = () => later++;
+        Dialog.TemplateImage1.paddingImage = new RectOffset(10, 30, 10, 30);
         Dialog.ShowWindow(new List<DialogWindowElementContainerInfo>
         {
-            new DialogWindowElementContainerInfo { type = TypesWindowElementContainer.Image, image = Dialog.CompleteIcon },
+            new DialogWindowElementContainerInfo { type = TypesWindowElementContainer.Image, image = Dialog.CompleteIcon, template = Dialog.TemplateImage1 },
             title, Block(TypesWindowElementContainer.Text, "Body"), nowButton, laterButton,
         });
         Run(0.5f);
 
         Assert.Equal(new[] { "ImageContainer", "TextContainer", "TextContainer(Clone)", "ButtonContainer", "ButtonContainer(Clone)" }, Shown(Content));
         Assert.Same(Dialog.CompleteIcon, Content.GetChild(0).GetComponentInChildren<Image>().sprite);
+        // The larger right and bottom padding move the image left and up.
+        Assert.Equal(new Vector3(-10, 10, 0), Content.GetChild(0).GetComponentInChildren<Image>().rectTransform.localPosition);
         Text titleText = Content.GetChild(1).GetComponentInChildren<Text>(), bodyText = Content.GetChild(2).GetComponentInChildren<Text>();
         Assert.Equal(("Title", 60), (titleText.text, titleText.fontSize));
         Assert.Equal(("Body", 44), (bodyText.text, bodyText.fontSize));
@@ -75,8 +79,12 @@ public class DialogTabTests : GameTest
     {
         StartAndAccept();
         int deleted = 0, closed = 0;
-        Dialog.ShowWindow(new List<DialogWindowElementContainerInfo>
-            { Block(TypesWindowElementContainer.Text, "One"), Block(TypesWindowElementContainer.Text, "Two") }, TypesWindow.Item, () => deleted++);
+        // A text container with two labels: a later window of one string leaves the second empty.
+        Text first = Content.Find("TextContainer/Text").GetComponent<Text>(), second = Object.Instantiate(first, first.transform.parent);
+        ((List<Text>)typeof(DialogTextContainer).GetField("texts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Content.Find("TextContainer").GetComponent<DialogTextContainer>())).Add(second);
+        DialogWindowElementContainerInfo two = Block(TypesWindowElementContainer.Text, "One");
+        two.texts.Add("Two");
+        Dialog.ShowWindow(new List<DialogWindowElementContainerInfo> { two, Block(TypesWindowElementContainer.Text, "Three") }, TypesWindow.Item, () => deleted++);
         Run(0.5f);
         Click("DialogDelete");
         Assert.Contains("\"Delete this picture?\"", ScreenText.Describe());
@@ -94,6 +102,7 @@ public class DialogTabTests : GameTest
                 Dialog.OnClose += () => closed++;
             Run(0.5f);
             Assert.Equal(new[] { "TextContainer" }, Shown(Content));
+            Assert.Equal(("Only", ""), (first.text, second.text));
             Assert.Null(Program.FindButton("DialogDelete"));
             Click("DialogClose");
             Run(0.5f);
@@ -182,6 +191,13 @@ public class DialogTabTests : GameTest
         Assert.False(Scene.Settings.gameObject.activeSelf);
         Assert.True(Selected("LibraryTab"));
         Assert.False(Selected("SettingsTab"));
+
+        // The royal panel has two buttons: pressing the one that opened it again keeps it open.
+        Click("RoyalButton");
+        Run(0.5f);
+        Click("RoyalButton");
+        Run(0.5f);
+        Assert.True(Scene.Royal.gameObject.activeSelf);
     }
 
     [Fact]

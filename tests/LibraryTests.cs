@@ -186,6 +186,12 @@ public class LibraryTests : GameTest
     [Fact]
     public void PagesStripAndHeaderMoveTogether()
     {
+        // With room between the pages, a drag as they arrive leaves none at the centre at first.
+        Scene.CategoryPages.Parameters.ContentSpacing = 200;
+        Assert.True(RunUntil(Loaded));
+        Drag(Scene.CategoryPages, new Vector2(-640, 0), 1);
+        Scene.CategoryPages.Parameters.ContentSpacing = 0;
+        Scene.CategoryPages.ScrollTo(0);
         StartAndAccept();
         Assert.True(RunUntil(Loaded));
         Run(1f);

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Elronex.ZALVALIN.Core;
 using UnityEngine;
 using UnityEngine.UI;
@@ -66,11 +68,17 @@ public class TutorialTests : GameTest
     {
         StartAndAccept();
         Scene.GameController.PlayerData.IsFirstTimePlaying = false;
+        // A page with its own message and no localization key shows that message.
+        TutorialPanel prefab = (TutorialPanel)typeof(GameController).GetField("tutorialPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Scene.GameController);
+        TutorialScreenData filler = ((List<TutorialScreenData>)typeof(TutorialPanel).GetField("tutorialPanelsInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(prefab))[3];
+        filler.LocalizedKey = "";
+        filler.Message = "Fill a whole number";
         Click("Picture");
         Run(1f);
         Click("BrushOpen");
         Run(1.5f);
         Assert.Equal(new[] { "FillerTool", "SplasherTool", "FinderTool" }, Pages());
+        Assert.Contains("\"Fill a whole number\"", ScreenText.Describe());
         Assert.Null(Program.FindButton("TutorialClose"));
         Assert.Equal(0, SelectedIndicator());
         Swipe();

@@ -32,11 +32,13 @@ namespace UnityEngine
         }
 
         public bool isPlaying { get; private set; }
+        public string deviceName { get; set; }
         public int videoRotationAngle { get { return 0; } }
         public bool videoVerticallyMirrored { get { return false; } }
 
         public WebCamTexture(string deviceName)
         {
+            this.deviceName = deviceName;
             Resize(16, 16);
         }
 

@@ -58,11 +58,13 @@ namespace Elronex.ZALVALIN.Core
 
             for (int i = 0; i < cameraDeviece.Length; i++)
             {
-                // In BackCamera mode this matches front-facing devices, and in any other mode the
-                // rest. The last match wins because the loop never breaks.
-                bool front = mode != CameraMode.BackCamera ? !cameraDeviece[i].isFrontFacing : cameraDeviece[i].isFrontFacing;
+                // In BackCamera mode this matches the devices that do not face the user, and in any
+                // other mode the front-facing ones. The last match wins because the loop never
+                // breaks.
+                bool front = mode != CameraMode.BackCamera ? cameraDeviece[i].isFrontFacing : !cameraDeviece[i].isFrontFacing;
                 if (front)
                 {
+                    if (cameraFeedback != null) Destroy(cameraFeedback);
                     cameraFeedback = new WebCamTexture(cameraDeviece[i].name);
                 }
             }
@@ -77,6 +79,7 @@ namespace Elronex.ZALVALIN.Core
 
             cameraFeedback.Play();
 
+            if (renderTexture != null) renderTexture.Release();
             renderTexture = new RenderTexture(frameSize, frameSize, 24);
 
 

@@ -83,7 +83,7 @@ namespace Elronex.ZALVALIN.Core
                     StopCoroutine(currentRoutine);
                 }
                 // The target builds up separately from the drawn fill, so an interrupted step is
-                // still counted. Only a non-instant ResetCircle puts it back to zero.
+                // still counted. Only ResetCircle puts it back to zero.
                 nextValue += increment;
 
                 currentRoutine = ChangeValue(nextValue);
@@ -142,13 +142,13 @@ namespace Elronex.ZALVALIN.Core
             {
                 StopCoroutine(currentRoutine);
             }
+            nextValue = 0;
             if (instant)
             {
                 circleImage.fillAmount = 0;
             }
             else
             {
-                nextValue = 0;
                 currentRoutine = ChangeValue(0);
                 StartCoroutine(currentRoutine);
             }

@@ -49,10 +49,14 @@ namespace Elronex.ZALVALIN.Core
 
             animatorTrigger = animationTrigger;
 
-            // With no key, the text set on the prefab stays as it is.
+            // With no key, the page's own message is shown.
             if (string.IsNullOrEmpty(localizedKey) == false)
             {
                 this.message.text = LocalizationManager.Instance.GetLocalizedLine(localizedKey);
+            }
+            else
+            {
+                this.message.text = message;
             }
 
             if (propsObject != null)

@@ -242,7 +242,10 @@ namespace Elronex.ZALVALIN.Core
         {
             OnClose = null;
 
-            snapScroll.onPageChanged -= SwitchIndicator;
+            if (snapScroll != null)
+            {
+                snapScroll.onPageChanged -= SwitchIndicator;
+            }
         }
 
     }

@@ -202,9 +202,7 @@ namespace Elronex.ZALVALIN.Core
             while (time < closeTime) {
                 time += Time.deltaTime;
 
-                // This loop runs for closeTime but evaluates the curve at time / centerTime, so
-                // with the defaults (0.35 and 0.5) the curve is only sampled up to 0.7.
-                var percent = closeCurve.Evaluate(time / centerTime);
+                var percent = closeCurve.Evaluate(time / closeTime);
                 openButton.transform.localPosition = Vector3.LerpUnclamped(startPosition, openButtonPosition, percent);
                 
                 yield return null;

@@ -117,6 +117,8 @@ namespace Elronex.ZALVALIN.ScrollView.Lists
             }
             // From here on the header follows the new center page's list.
             centerItem = GetCenterItem(_VisibleItems);
+            // Before any page has reached the center there is no list to follow yet.
+            if (centerItem == null) { return; }
             positionCenterItem = centerItem.item.list.Position;
             if (!isScrolling() && !stealContol)
             {
@@ -178,11 +180,10 @@ namespace Elronex.ZALVALIN.ScrollView.Lists
         IEnumerator DisablePriorityRoutine()
         {
             priority = true;
-            var t = currentTimeDisableRoutine;
             var time = smoothDuration + 0.3f;
-            while (t < time)
+            while (currentTimeDisableRoutine < time)
             {
-                t += Time.deltaTime;
+                currentTimeDisableRoutine += Time.deltaTime;
                 yield return null;
             }
             priority = false;

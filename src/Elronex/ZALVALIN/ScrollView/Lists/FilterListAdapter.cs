@@ -184,9 +184,9 @@ namespace Elronex.ZALVALIN.ScrollView.Lists
 
         public void ToIndex()
         {
-            // Requires CenterItem to be non-null. Targets right of the centre use item pivot 0,
-            // all others use pivot 1.
-            List.ScrollTo(order, 0.5f, order > List.CenterItem.ItemIndex ? 0 : 1);
+            // Targets right of the centre use item pivot 0, all others use pivot 1; with no item at
+            // the centre the target's own centre is used.
+            List.ScrollTo(order, 0.5f, List.CenterItem == null ? 0.5f : order > List.CenterItem.ItemIndex ? 0 : 1);
         }
     }
 
