@@ -62,6 +62,7 @@ namespace UnityEngine
             PlayerPrefs.Unload();
             Time.Reset();
             Input.Reset();
+            RenderTexture.active = null;
         }
 
         #endregion
