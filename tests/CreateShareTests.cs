@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Elronex.Core.Utilities;
 using Elronex.ZALVALIN.Core;
 using Elronex.ZALVALIN.ScrollView.Lists;
@@ -104,8 +103,7 @@ public class CreateShareTests : GameTest
         Click("CameraButton");
         Assert.True(camera.IsActive);
         Assert.Equal(CameraMode.BackCamera, camera.CurrentMode);
-        FieldInfo feed = typeof(PhoneCamera).GetField("cameraFeedback", BindingFlags.NonPublic | BindingFlags.Instance);
-        Assert.Equal("Back Camera", ((WebCamTexture)feed.GetValue(camera)).deviceName);
+        Assert.Equal("Back Camera", Field<WebCamTexture>(camera, "cameraFeedback").deviceName);
         Click("CameraBack");
         Assert.False(camera.IsActive);
         Assert.False(Scene.CameraScreen.activeSelf);
@@ -114,11 +112,11 @@ public class CreateShareTests : GameTest
         Click("CameraButton");
         Click("SwitchCamera");
         Assert.Equal(CameraMode.FrontCamera, camera.CurrentMode);
-        Assert.Equal("Front Camera", ((WebCamTexture)feed.GetValue(camera)).deviceName);
+        Assert.Equal("Front Camera", Field<WebCamTexture>(camera, "cameraFeedback").deviceName);
         Slider slider = Scene.CameraScreen.GetComponentInChildren<Slider>();
         Assert.Equal(55f, slider.value);
         slider.value = 30;
-        Material material = (Material)typeof(PhoneCamera).GetField("pixelMaterial", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(camera);
+        Material material = Field<Material>(camera, "pixelMaterial");
         Assert.Equal(30f, material.GetFloat("_Pixelization"));
         Run(0.2f);
 
@@ -190,7 +188,7 @@ public class CreateShareTests : GameTest
     {
         StartAndAccept();
         Open("cat");
-        List<Sprite> filters = (List<Sprite>)typeof(FilterListAdapter).GetField("filters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Scene.FilterManager.ListFilters);
+        List<Sprite> filters = Field<List<Sprite>>(Scene.FilterManager.ListFilters, "filters");
         Color32[] colors = { Red, Green, Blue };
         for (int i = 0; i < filters.Count; i++)
             filters[i].texture.SetPixels(Enumerable.Repeat((Color)colors[i], 16).ToArray());

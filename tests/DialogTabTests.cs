@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Elronex.Core.Helpers;
 using Elronex.ZALVALIN.Core;
 using UnityEngine;
@@ -81,7 +80,7 @@ public class DialogTabTests : GameTest
         int deleted = 0, closed = 0;
         // A text container with two labels: a later window of one string leaves the second empty.
         Text first = Content.Find("TextContainer/Text").GetComponent<Text>(), second = Object.Instantiate(first, first.transform.parent);
-        ((List<Text>)typeof(DialogTextContainer).GetField("texts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Content.Find("TextContainer").GetComponent<DialogTextContainer>())).Add(second);
+        Field<List<Text>>(Content.Find("TextContainer").GetComponent<DialogTextContainer>(), "texts").Add(second);
         DialogWindowElementContainerInfo two = Block(TypesWindowElementContainer.Text, "One");
         two.texts.Add("Two");
         Dialog.ShowWindow(new List<DialogWindowElementContainerInfo> { two, Block(TypesWindowElementContainer.Text, "Three") }, TypesWindow.Item, () => deleted++);

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using EasyMobile;
 using Elronex.ZALVALIN.Core;
 using GoogleMobileAds.Api;
@@ -106,6 +107,10 @@ public abstract class GameTest : IDisposable
         Vector2 a = new Vector2(from / 2, 0), b = new Vector2(to / 2, 0);
         Fingers(frames, 0f, (centre - a, centre - b), (centre + a, centre + b));
     }
+
+    /// <summary>A private field of the object, read as the scene file would have set it.</summary>
+    protected static T Field<T>(object target, string name) =>
+        (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 
     /// <summary>The screen point of a board tile.</summary>
     protected Vector2 ScreenOf(Tile tile) => Scene.MainCamera.mainCamera.WorldToScreenPoint(tile.transform.position);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Elronex.ZALVALIN.Core;
 using UnityEngine;
 using UnityEngine.UI;
@@ -69,8 +68,8 @@ public class TutorialTests : GameTest
         StartAndAccept();
         Scene.GameController.PlayerData.IsFirstTimePlaying = false;
         // A page with its own message and no localization key shows that message.
-        TutorialPanel prefab = (TutorialPanel)typeof(GameController).GetField("tutorialPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Scene.GameController);
-        TutorialScreenData filler = ((List<TutorialScreenData>)typeof(TutorialPanel).GetField("tutorialPanelsInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(prefab))[3];
+        TutorialPanel prefab = Field<TutorialPanel>(Scene.GameController, "tutorialPrefab");
+        TutorialScreenData filler = Field<List<TutorialScreenData>>(prefab, "tutorialPanelsInfo")[3];
         filler.LocalizedKey = "";
         filler.Message = "Fill a whole number";
         Click("Picture");
