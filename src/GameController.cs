@@ -370,7 +370,9 @@ public class GameController : BaseController
         if (!string.IsNullOrEmpty(GetLibrarySection(library.sections, category.ToString()).next))
         {
             nextState = true;
-            yield return StartCoroutine(WebRequest.InvokeUponDownload<Library>(AddItemsForLibraryFromJson, urlServer + GetLibrarySection(library.sections, category.ToString()).next, category));
+            // The page mode is set again as the reply arrives, since an update reply in between
+            // clears it.
+            yield return StartCoroutine(WebRequest.InvokeUponDownload<Library>((page, name) => { nextState = true; AddItemsForLibraryFromJson(page, name); }, urlServer + GetLibrarySection(library.sections, category.ToString()).next, category));
         }
     }
 
@@ -400,6 +402,8 @@ public class GameController : BaseController
         // grid.
         if (nextState)
         {
+            // A page whose category an update has removed is dropped.
+            if (thisSection == null) return;
             thisSection.next = thisSect.next;
             AddItemToHomeSection(thisSect, thisSection);
         }
@@ -506,8 +510,8 @@ public class GameController : BaseController
     public const string ppMyCreateItemsKey = "mycreate_items";
     /// <summary>
     /// Names in the my-works preference are '|' separated, with new entries at the end. Only names
-    /// past the count already shown are added, to the top of the grid. With 3 shown and 5 stored,
-    /// indices 3 and 4 are added.
+    /// not yet shown are added, to the top of the grid, since reopening a shown picture moves it to
+    /// the end. With 3 shown and 5 stored, the 2 others are added.
     /// </summary>
     public void OnMyWorkClick()
     {
@@ -518,8 +522,9 @@ public class GameController : BaseController
         if (myWorksLib.LibraryItemContainer.Count != ctns.Count)
         {
             List<LibraryContainerItemParameters> libParameters = new List<LibraryContainerItemParameters>();
-            for (int i = myWorksLib.LibraryItemContainer.Count; i < ctns.Count; i++)
+            for (int i = 0; i < ctns.Count; i++)
             {
+                if (myWorksLib.LibraryItemContainer.List.Exists(p => p.ItemName == ctns[i])) continue;
                 LibraryContainerItemParameters parameters = new LibraryContainerItemParameters()
                 {
                     ItemName = ctns[i]

@@ -100,6 +100,16 @@ public class CreateShareTests : GameTest
         Run(0.5f);
         Click("NewPicture");
         Run(0.5f);
+
+        // Without a camera there is no shot to take.
+        string[] devices = WebCamTexture.DeviceNames;
+        WebCamTexture.DeviceNames = new string[0];
+        Click("CameraButton");
+        WebCamTexture.DeviceNames = devices;
+        Assert.False(camera.IsActive);
+        Assert.False(Program.FindButton("ShotButton").interactable);
+        Click("CameraBack");
+
         Click("CameraButton");
         Assert.True(camera.IsActive);
         Assert.Equal(CameraMode.BackCamera, camera.CurrentMode);

@@ -147,6 +147,21 @@ public class DialogTabTests : GameTest
         Assert.Empty(Works);
         Assert.Equal(("", ""), (PlayerPrefs.GetString("mywork_items"), PlayerPrefs.GetString("mycreate_items")));
         Assert.True(NoWork.activeInHierarchy);
+
+        // A new picture, then a listed one painted again before the list is seen: each shows once.
+        Click("LibraryTab");
+        Run(0.5f);
+        first = PaintOneTile(1);
+        second = PaintOneTile(2);
+        Click("MyWorksTab");
+        Run(0.5f);
+        Click("LibraryTab");
+        Run(0.5f);
+        string third = PaintOneTile(3);
+        PaintOneTile(1);
+        Click("MyWorksTab");
+        Run(0.5f);
+        Assert.Equal(new[] { third, first, second }, Works);
     }
 
     private string PaintOneTile(int picture)

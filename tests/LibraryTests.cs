@@ -101,6 +101,13 @@ public class LibraryTests : GameTest
     [Fact]
     public void ServerDownKeepsTheCacheShowsTheErrorAndStillOpensTheLibrary()
     {
+        // With no library after a failed first start, the update button still asks again.
+        SceneBuilder.Set(Game, "additionForUpdate", "none");
+        StartAndAccept();
+        Click("UpdateButton");
+        Assert.True(RunUntil(() => Asked("/none") == 2));
+        Restart();
+
         Assert.True(RunUntil(Loaded));
         string cache = PlayerPrefs.GetString("Library");
         Server.Stop();
@@ -181,6 +188,19 @@ public class LibraryTests : GameTest
         Run(2f);
         Assert.Equal(1, Asked("/pages/animals_2"));
         Assert.Equal(8, grid.LibraryItemContainer.Count);
+
+        // A page asked for before an update's answer comes in is added to the new library after it.
+        Server.Version = 2;
+        Restart();
+        Assert.True(RunUntil(() => PlayerPrefs.GetInt("VersionLibrary") == 2 && Saved.sections[0].items.Count == 6));
+        Server.Version = 3;
+        Game.UpdateLibrary();
+        Game.StartCoroutine(Game.AddNextItem("animals"));
+        Assert.True(RunUntil(() => Asked("/pages/animals_2") == 2 && PlayerPrefs.GetInt("VersionLibrary") == 3));
+        Run(1f);
+        Assert.Equal(new[] { "animals", "things" }, Saved.sections.Select(s => s.id));
+        Assert.Equal(8, Saved.sections[0].items.Count);
+        Assert.Equal(new[] { "animals", "things" }, Categories);
     }
 
     [Fact]
@@ -210,6 +230,17 @@ public class LibraryTests : GameTest
         Assert.Equal(0, Scene.CategoryPages.IndexCenterItem);
         Assert.True(Near(new Color(1f, 0.6f, 0.2f), Header("MainHeader").color));
         Assert.Equal("animals", Header("CurrentSprite").sprite.name);
+
+        // Leaving the library while a strip tap still moves the pages leaves the strip working.
+        Click("things");
+        Click("MyWorksTab");
+        Run(1f);
+        Click("LibraryTab");
+        Run(1f);
+        Assert.Equal(1, Scene.CategoryPages.IndexCenterItem);
+        Click("animals");
+        Run(1f);
+        Assert.Equal(0, Scene.CategoryPages.IndexCenterItem);
     }
 
     [Fact]

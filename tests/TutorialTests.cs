@@ -20,8 +20,10 @@ public class TutorialTests : GameTest
 
     private void Swipe() => Fingers(10, 0, (new Vector2(900, 960), new Vector2(200, 960)));
 
-    [Fact]
-    public void FirstPictureRunsTheInteractiveLesson()
+    [Theory]
+    [InlineData("LET'S GO")]
+    [InlineData("DialogClose")]
+    public void FirstPictureRunsTheInteractiveLesson(string endButton)
     {
         StartAndAccept();
         OpenPicture(3); // the bird: its hold-paint row is in another column
@@ -46,7 +48,8 @@ public class TutorialTests : GameTest
 
         Assert.True(RunUntil(() => Program.FindButton("LET'S GO") != null));
         Assert.Contains("\"Congratulations!\"", ScreenText.Describe());
-        Click("LET'S GO");
+        Run(1f);
+        Click(endButton);
         Assert.True(RunUntil(() => !game.IsTutorial, 10f));
         Run(0.5f);
         Assert.False(game.PlayerData.IsFirstTimePlaying);

@@ -51,7 +51,6 @@ namespace Elronex.ZALVALIN.Core
                 cameraFeedback.Stop();
             }
             CurrentMode = mode;
-            takeShotButton.interactable = true;
 
 
             var cameraDeviece = WebCamTexture.devices;
@@ -112,6 +111,7 @@ namespace Elronex.ZALVALIN.Core
             cameraImage.texture = renderTexture;
             previewImage.texture = renderTexture;
             isActive = true;
+            takeShotButton.interactable = true;
         }
 
         public void DisableCamera()

@@ -359,8 +359,8 @@ namespace Elronex.ZALVALIN.Core
         }
 
         /// <summary>
-        /// Waits for the dialog's button to set isComplete; there is no timeout, so the step waits
-        /// until the player presses it.
+        /// Waits for the dialog's button or its close to set isComplete; there is no timeout, so the
+        /// step waits until the player presses one.
         /// </summary>
         IEnumerator CongratsRoutine()
         {
@@ -559,7 +559,7 @@ namespace Elronex.ZALVALIN.Core
         }
 
         /// <summary>
-        /// Shows the completion dialog; only its button sets isComplete, which releases
+        /// Shows the completion dialog; its button, or closing it, sets isComplete, which releases
         /// CongratsRoutine.
         /// </summary>
         public void OnCompleteWindow()
@@ -607,6 +607,7 @@ namespace Elronex.ZALVALIN.Core
                 containers,
                 TypesWindow.Default
             );
+            DialogWindow.Instance.OnClose += () => isComplete = true;
         }
     }
 

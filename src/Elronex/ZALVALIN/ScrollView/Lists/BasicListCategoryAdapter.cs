@@ -323,10 +323,12 @@ namespace Elronex.ZALVALIN.ScrollView.Lists
         private void OnDisable()
         {
             // Clearing both priority and the routine reference lets StartPriority start again
-            // after re-enabling; a routine halted early would leave them set.
+            // after re-enabling; a routine halted early would leave them set. The strip's priority
+            // is cleared too, since its timer stops with it.
             if (IsInitialized)
             {
                 priority = false;
+                scrollbarListAdapter.priority = false;
                 if (cellDisablePriorityRoutine != null)
                 {
                     StopCoroutine(cellDisablePriorityRoutine);
@@ -402,10 +404,11 @@ namespace Elronex.ZALVALIN.ScrollView.Lists
         }
         /// <summary>
         /// Moves both this list and the strip. Returns how long the caller should wait: 0 for an
-        /// instant jump or when already on the target, otherwise durationScrollTo.
+        /// instant jump, when already on the target or with no page, otherwise durationScrollTo.
         /// </summary>
         public float ScrollToPageTime(int index)
         {
+            if (_VisibleItems.Count == 0) return 0;
             if (_VisibleItems[0].itemIndexInView + 1 < index || _VisibleItems[0].itemIndexInView - 1 > index)
             {
                 ScrollTo(index, 0.5f, 0.5f);
@@ -422,10 +425,11 @@ namespace Elronex.ZALVALIN.ScrollView.Lists
             }
         }
         /// <summary>
-        /// Returns the wait time, or 0 when the list is already at its start.
+        /// Returns the wait time, or 0 when the list is already at its start or has no page.
         /// </summary>
         public float ScrollItemToUp()
         {
+            if (_VisibleItems.Count == 0) return 0;
             if (_VisibleItems[0].item.list.GetNormalizedPosition() != 0)
             {
                 centerItem.item.list.SmoothScrollTo(0, durationScrollTo, 0.5f,0.5f);
