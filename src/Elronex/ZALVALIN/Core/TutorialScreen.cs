@@ -1,7 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using Elronex.Core.Utilities;
 using CyneMex.LocalizationModule;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,242 +5,102 @@ using UnityEngine.UI;
 namespace Elronex.ZALVALIN.Core
 {
     /// <summary>
-    /// One help page: LocalizedKey, when set, replaces the text label; AnimationTrigger is fired
-    /// when the page becomes current.
+    /// One help page. The Animator is added at runtime in Init, so PlayAnimation and StopAnimation
+    /// do nothing until Init has run.
     /// </summary>
-    [Serializable]
-    public class TutorialScreenData
+    public class TutorialScreen : MonoBehaviour
     {
-        [Header("Tutorial Screen Data:")]
-        public string Name;
-        public string AnimationTrigger;
-        public GameObject Props;
-        [TextArea, Space(5)]
-        public string Message;
-        public string LocalizedKey;
-    }
+        private const string DefaultAnimation = "Default";
 
-    /// <summary>
-    /// Builds swipeable help pages, each one scroll-view width wide, with one indicator per page,
-    /// and keeps the playing animation on the current page.
-    /// </summary>
-    public class TutorialPanel : MonoBehaviour
-    {
-        [SerializeField] private TutorialScreen screenPrefab;
+        [SerializeField] private Text message;
+        [SerializeField] private Transform propsZone;
+        public Button ContinueButton;
 
-        [Space(10f)]
-        [SerializeField] private IndicatorPanel indicatorPanel;
-        [SerializeField] private ScrollRect scrollRect;
-        [SerializeField] private Button closeButton;
-        [SerializeField] private Image overlay;
-        [SerializeField] private bool destroyOnClose = true;
+        [SerializeField] private RuntimeAnimatorController controller;
+        private Animator animator;
+        private string animatorTrigger;
+        private GameObject propsObject;
 
-        [Space(10f)]
-        [SerializeField] private List<TutorialScreenData> tutorialPanelsInfo;
+        private RectTransform rectTransform;
 
-        private SnapScrollRect snapScroll;
-        private List<TutorialScreen> screens;
-        private TutorialScreen currentScreen;
-        private int currentPage;
+        public string Name { get; private set; }
 
-        public event Action OnClose;
 
-        public void HideCloseButton(bool value) { closeButton.gameObject.SetActive(!value); }
-
-        /// <summary>
-        /// Overloads differ only in which pages they use. This one shows all of them and adds the
-        /// close action only if enableContinue is true. The others always wire the last page's
-        /// continue button to Disable.
-        /// </summary>
-        public void StartTutorial(bool enableContinue = false)
+        public RectTransform RectTransform
         {
-            int pageCount = tutorialPanelsInfo.Count;
-            indicatorPanel.SetupPanel(pageCount, Color.white, firstActive: 1);
-
-            RectTransform scrollRectTransform = scrollRect.GetComponent<RectTransform>();
-            snapScroll = scrollRect.GetComponent<SnapScrollRect>();
-
-            RectTransform scrollContent = scrollRect.content.GetComponent<RectTransform>();
-            // The content is sized to pageCount viewport widths, so snapping lands exactly on each
-            // page. Example: a 1080-wide view with 3 pages gives 3240.
-            scrollContent.sizeDelta = new Vector2(scrollRectTransform.rect.width * pageCount, scrollRectTransform.rect.height);
-
-            snapScroll.InitPoints(pageCount);
-            snapScroll.SetPage(0);
-            snapScroll.onPageChanged += SwitchIndicator;
-
-            screens = new List<TutorialScreen>();
-            for (int i = 0; i < pageCount; i++)
+            get
             {
-                var temp = Instantiate(screenPrefab, scrollRect.content);
-                temp.RectTransform.sizeDelta = new Vector2(scrollRectTransform.rect.width, scrollRectTransform.rect.height);
-                temp.Init(tutorialPanelsInfo[i].Message, tutorialPanelsInfo[i].AnimationTrigger, tutorialPanelsInfo[i].Props, tutorialPanelsInfo[i].LocalizedKey, tutorialPanelsInfo[i].Name);
-                screens.Add(temp);
-            }
-
-            if (enableContinue)
-            {
-                var lastScreen = screens.Last();
-                lastScreen.ContinueButton.onClick.AddListener(Disable);
-                lastScreen.EnableContinueButton(true);
-            }
-
-            currentScreen = screens[0];
-            currentScreen.PlayAnimation();
-            currentPage = 0;
-        }
-
-        /// <summary>
-        /// endIndex is inclusive, so (1, 2) shows two pages.
-        /// </summary>
-        public void StartTutorial(int startIndex, int endIndex)
-        {
-            List<TutorialScreenData> newData = new List<TutorialScreenData>();
-
-            for (int i = startIndex; i < endIndex + 1; i++)
-            {
-                newData.Add(tutorialPanelsInfo[i]);
-            }
-
-            int pageCount = newData.Count;
-            indicatorPanel.SetupPanel(pageCount, Color.white, firstActive: 1);
-
-            RectTransform scrollRectTransform = scrollRect.GetComponent<RectTransform>();
-            snapScroll = scrollRect.GetComponent<SnapScrollRect>();
-
-            RectTransform scrollContent = scrollRect.content.GetComponent<RectTransform>();
-            scrollContent.sizeDelta = new Vector2(scrollRectTransform.rect.width * pageCount, scrollRectTransform.rect.height);
-
-            snapScroll.InitPoints(pageCount);
-            snapScroll.SetPage(0);
-            snapScroll.onPageChanged += SwitchIndicator;
-
-            screens = new List<TutorialScreen>();
-            for (int i = 0; i < pageCount; i++)
-            {
-                var temp = Instantiate(screenPrefab, scrollRect.content);
-                temp.RectTransform.sizeDelta = new Vector2(scrollRectTransform.rect.width, scrollRectTransform.rect.height);
-                temp.Init(newData[i].Message, newData[i].AnimationTrigger, newData[i].Props, newData[i].LocalizedKey, newData[i].Name);
-                screens.Add(temp);
-            }
-
-            var lastScreen = screens.Last();
-            lastScreen.ContinueButton.onClick.AddListener(Disable);
-            lastScreen.EnableContinueButton(true);
-
-            currentScreen = screens[0];
-            currentScreen.PlayAnimation();
-            currentPage = 0;
-        }
-
-        /// <summary>
-        /// Names with no match are skipped silently, so the page count can be lower than the number
-        /// of names passed in.
-        /// </summary>
-        public void StartTutorial(params string[] tutorials)
-        {
-            List<TutorialScreenData> newData = new List<TutorialScreenData>();
-
-            for (int i = 0; i < tutorials.Length; i++)
-            {
-                var found = tutorialPanelsInfo.Find(x => x.Name == tutorials[i]);
-
-                if (found != null)
+                if (rectTransform == null)
                 {
-                    newData.Add(found);
+                    rectTransform = this.GetComponent<RectTransform>();
                 }
+
+                return rectTransform;
             }
-
-            int pageCount = newData.Count;
-            indicatorPanel.SetupPanel(pageCount, Color.white, firstActive: 1);
-
-            RectTransform scrollRectTransform = scrollRect.GetComponent<RectTransform>();
-            snapScroll = scrollRect.GetComponent<SnapScrollRect>();
-
-            RectTransform scrollContent = scrollRect.content.GetComponent<RectTransform>();
-            scrollContent.sizeDelta = new Vector2(scrollRectTransform.rect.width * pageCount, scrollRectTransform.rect.height);
-
-            snapScroll.InitPoints(pageCount);
-            snapScroll.SetPage(0);
-            snapScroll.onPageChanged += SwitchIndicator;
-
-            screens = new List<TutorialScreen>();
-            for (int i = 0; i < pageCount; i++)
-            {
-                var temp = Instantiate(screenPrefab, scrollRect.content);
-                temp.RectTransform.sizeDelta = new Vector2(scrollRectTransform.rect.width, scrollRectTransform.rect.height);
-                temp.Init(newData[i].Message, newData[i].AnimationTrigger, newData[i].Props, newData[i].LocalizedKey, newData[i].Name);
-                screens.Add(temp);
-            }
-
-            var lastScreen = screens.Last();
-            lastScreen.ContinueButton.onClick.AddListener(Disable);
-            lastScreen.EnableContinueButton(true);
-
-            currentScreen = screens[0];
-            currentScreen.PlayAnimation();
-            currentPage = 0;
         }
 
         /// <summary>
-        /// Ignores repeat events for the current page so its animation is not restarted.
+        /// Can be called again: earlier props are destroyed before new ones are created, and the
+        /// Animator is added only once.
         /// </summary>
-        private void SwitchIndicator(int page)
+        public void Init(string message, string animationTrigger, GameObject animationProps, string localizedKey, string name = DefaultAnimation)
         {
-            if (currentPage == page) return;
+            Name = name;
 
-            indicatorPanel.SetActiveToggle(page);
-            if (currentScreen != null)
-            {
-                currentScreen.StopAnimation();
-            }
-            currentScreen = screens[page];
-            currentScreen.PlayAnimation();
-            currentPage = page;
-        }
+            animatorTrigger = animationTrigger;
 
-        /// <summary>
-        /// Listeners run before the destroy, while this object still exists.
-        /// </summary>
-        public void Disable()
-        {
-            if (OnClose != null)
+            // With no key, the page's own message is shown.
+            if (string.IsNullOrEmpty(localizedKey) == false)
             {
-                OnClose();
-            }
-
-            if (destroyOnClose)
-            {
-                Destroy(gameObject);
-            }
-        }
-
-        public void OverlayFadeIn(float overtime, float delay = 0)
-        {
-            overlay.SetAlpha(0);
-            if (delay == 0)
-            {
-                overlay.FadeIn(overtime);
+                this.message.text = LocalizationManager.Instance.GetLocalizedLine(localizedKey);
             }
             else
             {
-                StartCoroutine(Utility.InvokeDelayed(delay, () =>
-                {
-                    overlay.FadeIn(overtime);
-                }));
+                this.message.text = message;
+            }
+
+            if (propsObject != null)
+            {
+                Destroy(propsObject);
+            }
+
+            if (animationProps != null)
+            {
+                propsObject = Instantiate(animationProps, propsZone);
+                propsObject.name = "AnimationProps";
+            }
+
+            if (animator == null)
+            {
+                animator = gameObject.AddComponent<Animator>();
+                animator.runtimeAnimatorController = controller;
+            }
+
+            gameObject.name = "Tutorial " + Name;
+        }
+
+        public void EnableContinueButton(bool value)
+        {
+            ContinueButton.gameObject.SetActive(value);
+        }
+
+        public void PlayAnimation()
+        {
+            if (animator != null && string.IsNullOrEmpty(animatorTrigger) == false)
+            {
+                animator.SetTrigger(animatorTrigger);
             }
         }
 
         /// <summary>
-        /// Unsubscribes from the scroll component, which can outlive this panel.
+        /// Sends the "Default" trigger, which the controller must define to return to its resting
+        /// state.
         /// </summary>
-        private void OnDestroy()
+        public void StopAnimation()
         {
-            OnClose = null;
-
-            if (snapScroll != null)
+            if (animator != null)
             {
-                snapScroll.onPageChanged -= SwitchIndicator;
+                animator.SetTrigger(DefaultAnimation);
             }
         }
 
