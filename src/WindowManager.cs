@@ -38,8 +38,8 @@ public class WindowManager : Singleton<WindowManager>
 
     private IEnumerator currentDisableRoutine;
     private IEnumerator currentEnableRoutine;
-    private bool readyDisalbe;
-    private bool readyEnable;
+    private bool isDisabling;
+    private bool isEnabling;
 
     public float TimeChangePanel => timeRoutine;
 
@@ -249,7 +249,7 @@ public class WindowManager : Singleton<WindowManager>
     {
         // A second open during an animation is dropped, not queued. The flag clears when
         // EnableRoutine finishes.
-        if (!readyEnable)
+        if (!isEnabling)
         {
             currentEnableRoutine = EnableRoutine(keyPair, group);
             StartCoroutine(currentEnableRoutine);
@@ -258,7 +258,7 @@ public class WindowManager : Singleton<WindowManager>
 
     private IEnumerator EnableRoutine(KeyPairButtonWindow keyPair, GroupPanels group)
     {
-        readyEnable = true;
+        isEnabling = true;
         
         keyPair.Panel.gameObject.SetActive(true);
 
@@ -270,7 +270,7 @@ public class WindowManager : Singleton<WindowManager>
         }
 
         Vector3 beginPosition = new Vector3();
-        Vector3 endPosition = new Vector3();;
+        Vector3 endPosition = new Vector3();
 
         if (transformPosition)
         {
@@ -326,12 +326,12 @@ public class WindowManager : Singleton<WindowManager>
             EnableButton(keyPair.listButtons[0]);    
         }
         
-        readyEnable = false;
+        isEnabling = false;
     }
 
     private void DisablePanelandButton(KeyPairButtonWindow keyPair, GroupPanels group)
     {
-        if (!readyDisalbe)
+        if (!isDisabling)
         {
             currentDisableRoutine = DisableRoutine(keyPair, group);
             StartCoroutine(currentDisableRoutine);
@@ -340,7 +340,7 @@ public class WindowManager : Singleton<WindowManager>
 
     private IEnumerator DisableRoutine(KeyPairButtonWindow keyPair, GroupPanels group)
     {
-        readyDisalbe = true;
+        isDisabling = true;
         
         if (keyPair.Panel.CloseActionType != PanelActionType.Post)
         {
@@ -348,7 +348,7 @@ public class WindowManager : Singleton<WindowManager>
         }
 
         Vector3 beginPosition = new Vector3();
-        Vector3 endPosition = new Vector3();;
+        Vector3 endPosition = new Vector3();
 
         if (transformPosition)
         {
@@ -403,7 +403,7 @@ public class WindowManager : Singleton<WindowManager>
             DisableButton(keyPair.listButtons[0]);    
         }
         
-        readyDisalbe = false;
+        isDisabling = false;
     }
 
     private void DisableButton(ButtonWithPanel button)

@@ -89,21 +89,21 @@ namespace Elronex.ZALVALIN.ScrollView.Lists
             // one detects a page change made by swiping this list.
             if (centerItem != null)
             {
-                int newIndexCenterItem = centerItem.ItemIndex;
-                CategoryItemViewHolder temp = GetCenterItem(_VisibleItems);
+                int previousIndexCenterItem = centerItem.ItemIndex;
+                CategoryItemViewHolder newCenterItem = GetCenterItem(_VisibleItems);
                 // Mid-swipe, no page lies within half a page width of the center. centerItem is
                 // left unchanged so the change is caught once a page settles.
-                if (temp == null) { return; }
-                int itemIndex = GetCenterItem(_VisibleItems).ItemIndex;
-                desyncItem = !(newIndexCenterItem == itemIndex);
+                if (newCenterItem == null) { return; }
+                int itemIndex = newCenterItem.ItemIndex;
+                desyncItem = !(previousIndexCenterItem == itemIndex);
                 // When the strip holds priority it started the change itself, so this side neither
                 // fades the header nor scrolls the strip back.
                 if (desyncItem && !scrollbarListAdapter.priority)
                 {
-                    ChangeImageSprite(newIndexCenterItem, itemIndex);
+                    ChangeImageSprite(previousIndexCenterItem, itemIndex);
                     // A jump of more than one page, e.g. from 1 to 4, moves the strip instantly
                     // instead of animating across every page in between.
-                    if (newIndexCenterItem > itemIndex + 1 || newIndexCenterItem < itemIndex - 1)//ПЕРЕРЁБ
+                    if (previousIndexCenterItem > itemIndex + 1 || previousIndexCenterItem < itemIndex - 1)//ПЕРЕРЁБ
                     {
                         ChangeItemsPosition();
                         scrollbarListAdapter.ScrollTo(itemIndex,0.5f,0.5f);
@@ -130,18 +130,18 @@ namespace Elronex.ZALVALIN.ScrollView.Lists
                 // 0 means the full header and 1 the fully collapsed one; the example gives (300 -
                 // 250) / 200 = 0.25. Overscroll can push it outside 0..1, and the Lerps in
                 // SetSizeChangeHeader clamp that.
-                float percentChangeSizeHeader = ((float)startHeaderSizeDelta.y - (float)currentHeaderSizeDelta) / (startHeaderSizeDelta.y - blockSizeHeader);
-                bool temp = false;
+                float percentChangeSizeHeader = (startHeaderSizeDelta.y - currentHeaderSizeDelta) / (startHeaderSizeDelta.y - blockSizeHeader);
+                bool animateHeader = false;
                 // A drop of more than half in one frame animates the header open instead of
                 // snapping it, for example when landing on a page whose list is at the top after a
                 // collapsed one.
                 if (percentSetSizeChangeHeader - percentChangeSizeHeader > 0.5f)
                 {
-                    temp = true;
+                    animateHeader = true;
                 }
                 // Stored on both paths so the next frame compares against this frame's value.
                 percentSetSizeChangeHeader = percentChangeSizeHeader;
-                if (!temp)
+                if (!animateHeader)
                     SetSizeChangeHeader(percentChangeSizeHeader); //МЕНЯЕТ ШАПКУ
                 else StartChangeSizeHeader();
             }
@@ -149,8 +149,8 @@ namespace Elronex.ZALVALIN.ScrollView.Lists
             if (centerItem != null && scrollbarListAdapter.CenterItem != null)
             {
                 int itemIndex = centerItem.ItemIndex;
-                int newIndexCenterItem = scrollbarListAdapter.CenterItem.ItemIndex;
-                scrollbarAndCategoryItemDesync = !(itemIndex == newIndexCenterItem);
+                int scrollbarIndexCenterItem = scrollbarListAdapter.CenterItem.ItemIndex;
+                scrollbarAndCategoryItemDesync = !(itemIndex == scrollbarIndexCenterItem);
             }
             
         }
