@@ -32,7 +32,7 @@ public class FilterManager : Singleton<FilterManager>
     public Sprite currentImage;
     public Texture2D currentGrayImage;
     public RenderTexture currentFilter;
-    [Header(("Settings"))]
+    [Header("Settings")]
     [SerializeField] private ScrollRect scrollRect;
 
     [SerializeField] private FilterImage imagePrefab;
@@ -99,9 +99,9 @@ public class FilterManager : Singleton<FilterManager>
         
         imagesInfo = new List<FillerImageInfo>();
         currentGrayImage = GameState.grayImage;
-        var _imageFromResources = GameState.grayImage;
-        var _width = _imageFromResources.width;
-        var _heigth = _imageFromResources.height;
+        var _grayImage = GameState.grayImage;
+        var _width = _grayImage.width;
+        var _heigth = _grayImage.height;
 
         // One texture pixel maps to one viewport cell, e.g. a 1080-wide viewport over a 90-pixel
         // image gives 12-unit cells.
@@ -118,19 +118,18 @@ public class FilterManager : Singleton<FilterManager>
         var _pixelSizeY = _newSizeDelta.y;
 
         var imageCount = 0;
-        for (var _x = 0; _x < _heigth; _x++)
+        for (var _row = 0; _row < _heigth; _row++)
         {
-            for (var _y = 0; _y < _width; _y++)
+            for (var _column = 0; _column < _width; _column++)
             {
-                // The outer index runs over the rows and is passed as the texture's y, so each
-                // info holds (column, row) as (_y, _x).
-                var _pixelColor = _imageFromResources.GetPixel(_y,_x);
+                // Each info holds the pixel's (column, row), the texture's (x, y).
+                var _pixelColor = _grayImage.GetPixel(_column,_row);
                 // Transparent and pure white pixels get no image, so the pool holds only paintable
                 // cells.
                 if (_pixelColor.a>0 && _pixelColor != Color.white)
                 {
                     imageCount++;
-                    var newInfo = new FillerImageInfo(_y * _pixelSizeX,_x * _pixelSizeY,_y,_x,_pixelColor);
+                    var newInfo = new FillerImageInfo(_column * _pixelSizeX,_row * _pixelSizeY,_column,_row,_pixelColor);
                     imagesInfo.Add(newInfo);
                 }
             }
@@ -232,12 +231,12 @@ public class FilterManager : Singleton<FilterManager>
             var _touch1Prev = _touch1.position - _touch1.deltaPosition;
             // Positive when fingers move together, so subtracting it below shrinks the scale, and
             // negative when they spread apart.
-            var _sqrDist = (_touch0Prev - _touch1Prev).magnitude;
-            var _sqrT1 = (_touch.position - _touch1.position).magnitude;
+            var _prevDistance = (_touch0Prev - _touch1Prev).magnitude;
+            var _distance = (_touch.position - _touch1.position).magnitude;
             // The scroll rect is turned off during a pinch so it does not pan at the same time; it
             // is turned back on once fewer than two touches remain.
             scrollRect.enabled = false;
-            var _dist = _sqrDist - _sqrT1;
+            var _dist = _prevDistance - _distance;
 
             var _prevScale = scrollRect.content.transform.localScale.x;
 
@@ -370,8 +369,8 @@ public class FilterManager : Singleton<FilterManager>
         if(currentTexture!=null)
             Destroy(currentTexture);
         currentTexture = new Texture2D(_offsetWidht, _offsetHeight, TextureFormat.RGB24, false);
-        var _test = new Rect(_offsetSaveWidht, _offsetSaveHeight,_offsetWidht, _offsetHeight);
-        currentTexture.ReadPixels(_test, 0, 0);
+        var _readArea = new Rect(_offsetSaveWidht, _offsetSaveHeight,_offsetWidht, _offsetHeight);
+        currentTexture.ReadPixels(_readArea, 0, 0);
         currentTexture.Apply();
         return currentTexture;
     }
