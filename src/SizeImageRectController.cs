@@ -9,7 +9,7 @@ public class SizeImageRectController : MonoBehaviour
     
     private void Start()
     {
-        var _aspectRatio = (float)Screen.width/(float)Screen.height;
+        var _aspectRatio = (float)Screen.width/Screen.height;
         for (int i = 0; i < currentRects.Length; i++)
         {
             // Tall screens (narrower than about 9:16) make each rect square from its current

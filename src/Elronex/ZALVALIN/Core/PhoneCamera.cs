@@ -53,18 +53,18 @@ namespace Elronex.ZALVALIN.Core
             CurrentMode = mode;
 
 
-            var cameraDeviece = WebCamTexture.devices;
+            var cameraDevices = WebCamTexture.devices;
 
-            for (int i = 0; i < cameraDeviece.Length; i++)
+            for (int i = 0; i < cameraDevices.Length; i++)
             {
                 // In BackCamera mode this matches the devices that do not face the user, and in any
                 // other mode the front-facing ones. The last match wins because the loop never
                 // breaks.
-                bool front = mode != CameraMode.BackCamera ? cameraDeviece[i].isFrontFacing : !cameraDeviece[i].isFrontFacing;
-                if (front)
+                bool matchesMode = mode != CameraMode.BackCamera ? cameraDevices[i].isFrontFacing : !cameraDevices[i].isFrontFacing;
+                if (matchesMode)
                 {
                     if (cameraFeedback != null) Destroy(cameraFeedback);
-                    cameraFeedback = new WebCamTexture(cameraDeviece[i].name);
+                    cameraFeedback = new WebCamTexture(cameraDevices[i].name);
                 }
             }
 
@@ -98,12 +98,12 @@ namespace Elronex.ZALVALIN.Core
             // carries the mirroring.
             if (cameraFeedback.height < cameraFeedback.width)
             {
-                scale = (float)cameraFeedback.height / (float)cameraFeedback.width;
+                scale = (float)cameraFeedback.height / cameraFeedback.width;
                 pixelMaterial.SetVector("_PlaneScale", new Vector4(scale * mirrorScale, 1f, 0f, 0f));
             }
             else
             {
-                scale = (float)cameraFeedback.width / (float)cameraFeedback.height;
+                scale = (float)cameraFeedback.width / cameraFeedback.height;
                 pixelMaterial.SetVector("_PlaneScale", new Vector4(1f, scale * mirrorScale, 0f, 0f));
             }
 
@@ -186,7 +186,7 @@ namespace Elronex.ZALVALIN.Core
 
         private float CalculatePercent( float value,float max, float min = 0f)
         {
-            return ((float)value - min) / ((float)max - min);
+            return (value - min) / (max - min);
         }
 
         private float GetPercentValue(float percent,float min,float max)
