@@ -36,7 +36,7 @@ public class  CategoryItem : MonoBehaviour
     public void SetData(CategoryItemModel data)
     {
         info = data;
-        text.text = info.categories.ToString();
+        text.text = info.categories;
         ApplyData();
     }
     private void ApplyData()

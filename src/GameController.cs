@@ -367,12 +367,12 @@ public class GameController : BaseController
     /// </summary>
     public IEnumerator AddNextItem(string category)
     {
-        if (!string.IsNullOrEmpty(GetLibrarySection(library.sections, category.ToString()).next))
+        if (!string.IsNullOrEmpty(GetLibrarySection(library.sections, category).next))
         {
             nextState = true;
             // The page mode is set again as the reply arrives, since an update reply in between
             // clears it.
-            yield return StartCoroutine(WebRequest.InvokeUponDownload<Library>((page, name) => { nextState = true; AddItemsForLibraryFromJson(page, name); }, urlServer + GetLibrarySection(library.sections, category.ToString()).next, category));
+            yield return StartCoroutine(WebRequest.InvokeUponDownload<Library>((page, name) => { nextState = true; AddItemsForLibraryFromJson(page, name); }, urlServer + GetLibrarySection(library.sections, category).next, category));
         }
     }
 
@@ -395,7 +395,7 @@ public class GameController : BaseController
     /// </summary>
     void AddItemsForLibraryFromJson(Library library, string category = null)
     {
-        var thisSect = GetLibrarySection(library.sections, category);
+        var pageSection = GetLibrarySection(library.sections, category);
         var thisSection = GetLibrarySection(this.library.sections, category);
         // Page mode keeps the cached library. The section's next cursor moves to the value from
         // the new page, and its items are appended to both the cached section and the category
@@ -404,8 +404,8 @@ public class GameController : BaseController
         {
             // A page whose category an update has removed is dropped.
             if (thisSection == null) return;
-            thisSection.next = thisSect.next;
-            AddItemToHomeSection(thisSect, thisSection);
+            thisSection.next = pageSection.next;
+            AddItemToHomeSection(pageSection, thisSection);
         }
         else
         {
@@ -516,9 +516,9 @@ public class GameController : BaseController
     public void OnMyWorkClick()
     {
         List<string> ctns = CUtils.BuildListFromString<string>(PlayerPrefs.GetString(ppMyWorkItemsKey), '|');
-        bool flowControl = ctns.Count == 0;
-        noWork.SetActive(flowControl);
-        if (flowControl) return;
+        bool isEmpty = ctns.Count == 0;
+        noWork.SetActive(isEmpty);
+        if (isEmpty) return;
         if (myWorksLib.LibraryItemContainer.Count != ctns.Count)
         {
             List<LibraryContainerItemParameters> libParameters = new List<LibraryContainerItemParameters>();
@@ -562,10 +562,10 @@ public class GameController : BaseController
             onseButtonCreate = true;
             AddButtonCreate();
         }
-        bool flowControl = ctns.Count == 0;
-        noCreateItems.SetActive(flowControl);
-        creatLib.gameObject.SetActive(!flowControl);
-        if (flowControl) return;
+        bool isEmpty = ctns.Count == 0;
+        noCreateItems.SetActive(isEmpty);
+        creatLib.gameObject.SetActive(!isEmpty);
+        if (isEmpty) return;
         if (creatLib.LibraryItemContainer.Count - 1 != ctns.Count) // have a "Create" button
         {
             List<LibraryContainerItemParameters> libParameters = new List<LibraryContainerItemParameters>();
@@ -793,25 +793,22 @@ public class GameController : BaseController
     {
         // put the last used item to the left side of the grid
         List<string> ctns = CUtils.BuildListFromString<string>(PlayerPrefs.GetString(ppMyWorkItemsKey), '|');
-        string cItemName = itemName;
-
-        if (ctns.Contains(cItemName))
+        if (ctns.Contains(itemName))
         {
             // move on scroll list screen
             for (int i = 0; i < myWorksLib.LibraryItemContainer.Count; i++)
             {
-                if (myWorksLib.LibraryItemContainer.List[i].ItemName == cItemName)
+                if (myWorksLib.LibraryItemContainer.List[i].ItemName == itemName)
                 {
                     myWorksLib.MoveItemToNewIndex(myWorksLib.LibraryItemContainer.List[i], 0);
                 }
             }
 
             // move on not visible list (playerpref)
-            ctns.MoveItemByIndexToNewIndex(ctns.IndexOf(cItemName), ctns.Count - 1);
+            ctns.MoveItemByIndexToNewIndex(ctns.IndexOf(itemName), ctns.Count - 1);
 
             // move item to the last element
-            string autocompleteCtns = CUtils.BuildStringFromCollection(ctns, '|');
-            PlayerPrefs.SetString(ppMyWorkItemsKey, autocompleteCtns);
+            PlayerPrefs.SetString(ppMyWorkItemsKey, CUtils.BuildStringFromCollection(ctns, '|'));
         }
     }
 
@@ -837,8 +834,7 @@ public class GameController : BaseController
             ctns.Remove(currentItemName);
 
             // move item to the last element
-            string autocompleteCtns = CUtils.BuildStringFromCollection(ctns, '|');
-            PlayerPrefs.SetString(ppMyWorkItemsKey, autocompleteCtns);
+            PlayerPrefs.SetString(ppMyWorkItemsKey, CUtils.BuildStringFromCollection(ctns, '|'));
         }
 
         List<string> crs = CUtils.BuildListFromString<string>(PlayerPrefs.GetString(ppMyCreateItemsKey), '|');
@@ -857,8 +853,7 @@ public class GameController : BaseController
             crs.Remove(currentItemName);
 
             // move item to the last element
-            string autocompleteCs = CUtils.BuildStringFromCollection(crs, '|');
-            PlayerPrefs.SetString(ppMyCreateItemsKey, autocompleteCs);
+            PlayerPrefs.SetString(ppMyCreateItemsKey, CUtils.BuildStringFromCollection(crs, '|'));
         }
 
         noWork.SetActive(myWorksLib.LibraryItemContainer.Count == 0);
