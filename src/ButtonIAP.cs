@@ -71,6 +71,6 @@ public class ButtonIAP : MonoBehaviour
 
     private void Purchase()
     {
-        Elronex.Core.Helpers.Singleton<Elronex.Core.IAP.IAPController>.Instance.Purchase(productID);
+        Singleton<Elronex.Core.IAP.IAPController>.Instance.Purchase(productID);
     }
 }

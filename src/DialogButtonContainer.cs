@@ -28,7 +28,6 @@ public class DialogButtonContainer : DialogWindowElementContainer
 
     public override void Constuct(DialogWindowElementContainerInfo info)
     {
-        this.info = null;
         // info must be assigned before SetAction, which reads it. currentAction is read at click
         // time, so setting it after SetAction is enough.
         this.info = info;
@@ -76,10 +75,10 @@ public class DialogButtonContainer : DialogWindowElementContainer
                 textAreas[i].SetActive(true);
                 texts[i].alignment = TextAnchor.MiddleLeft;
                 texts[i].text = listTexts[i];
-                ContentSizeFitter contentSizeFilter = texts[i].GetComponent<ContentSizeFitter>();
-                if (contentSizeFilter != null)
+                ContentSizeFitter contentSizeFitter = texts[i].GetComponent<ContentSizeFitter>();
+                if (contentSizeFitter != null)
                 {
-                    ForceReconstructLayout(contentSizeFilter);
+                    ForceReconstructLayout(contentSizeFitter);
                 }
             }
         }

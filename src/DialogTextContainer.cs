@@ -52,10 +52,10 @@ public class DialogTextContainer : DialogWindowElementContainer
             for (int i = 0; i < list.Count; i++)
             {
                 texts[i].text = list[i];
-                ContentSizeFitter contentSizeFilter = texts[i].GetComponent<ContentSizeFitter>();
-                if (contentSizeFilter != null)
+                ContentSizeFitter contentSizeFitter = texts[i].GetComponent<ContentSizeFitter>();
+                if (contentSizeFitter != null)
                 {
-                    ForceReconstructLayout(contentSizeFilter);
+                    ForceReconstructLayout(contentSizeFitter);
                 }
             }
         }

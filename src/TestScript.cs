@@ -31,7 +31,7 @@ public class TestScript : MonoBehaviour {
 
         if(image != null)
         {
-        image.texture = (texture);
+        image.texture = texture;
         }
     }
 }

@@ -76,10 +76,10 @@ namespace Elronex.ZALVALIN.Core
             screens = new List<TutorialScreen>();
             for (int i = 0; i < pageCount; i++)
             {
-                var temp = Instantiate(screenPrefab, scrollRect.content);
-                temp.RectTransform.sizeDelta = new Vector2(scrollRectTransform.rect.width, scrollRectTransform.rect.height);
-                temp.Init(tutorialPanelsInfo[i].Message, tutorialPanelsInfo[i].AnimationTrigger, tutorialPanelsInfo[i].Props, tutorialPanelsInfo[i].LocalizedKey, tutorialPanelsInfo[i].Name);
-                screens.Add(temp);
+                var screen = Instantiate(screenPrefab, scrollRect.content);
+                screen.RectTransform.sizeDelta = new Vector2(scrollRectTransform.rect.width, scrollRectTransform.rect.height);
+                screen.Init(tutorialPanelsInfo[i].Message, tutorialPanelsInfo[i].AnimationTrigger, tutorialPanelsInfo[i].Props, tutorialPanelsInfo[i].LocalizedKey, tutorialPanelsInfo[i].Name);
+                screens.Add(screen);
             }
 
             if (enableContinue)
@@ -122,10 +122,10 @@ namespace Elronex.ZALVALIN.Core
             screens = new List<TutorialScreen>();
             for (int i = 0; i < pageCount; i++)
             {
-                var temp = Instantiate(screenPrefab, scrollRect.content);
-                temp.RectTransform.sizeDelta = new Vector2(scrollRectTransform.rect.width, scrollRectTransform.rect.height);
-                temp.Init(newData[i].Message, newData[i].AnimationTrigger, newData[i].Props, newData[i].LocalizedKey, newData[i].Name);
-                screens.Add(temp);
+                var screen = Instantiate(screenPrefab, scrollRect.content);
+                screen.RectTransform.sizeDelta = new Vector2(scrollRectTransform.rect.width, scrollRectTransform.rect.height);
+                screen.Init(newData[i].Message, newData[i].AnimationTrigger, newData[i].Props, newData[i].LocalizedKey, newData[i].Name);
+                screens.Add(screen);
             }
 
             var lastScreen = screens.Last();
@@ -171,10 +171,10 @@ namespace Elronex.ZALVALIN.Core
             screens = new List<TutorialScreen>();
             for (int i = 0; i < pageCount; i++)
             {
-                var temp = Instantiate(screenPrefab, scrollRect.content);
-                temp.RectTransform.sizeDelta = new Vector2(scrollRectTransform.rect.width, scrollRectTransform.rect.height);
-                temp.Init(newData[i].Message, newData[i].AnimationTrigger, newData[i].Props, newData[i].LocalizedKey, newData[i].Name);
-                screens.Add(temp);
+                var screen = Instantiate(screenPrefab, scrollRect.content);
+                screen.RectTransform.sizeDelta = new Vector2(scrollRectTransform.rect.width, scrollRectTransform.rect.height);
+                screen.Init(newData[i].Message, newData[i].AnimationTrigger, newData[i].Props, newData[i].LocalizedKey, newData[i].Name);
+                screens.Add(screen);
             }
 
             var lastScreen = screens.Last();

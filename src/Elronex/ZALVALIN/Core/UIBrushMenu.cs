@@ -51,8 +51,7 @@ namespace Elronex.ZALVALIN.Core
             rectTransform = GetComponent<RectTransform>();
 
             animator = GetComponent<Animator>();
-            var oldPos = new Vector3(transform.localPosition.x, rectTransform.rect.height / 2 + posOffset);
-            transform.localPosition = oldPos;
+            transform.localPosition = new Vector3(transform.localPosition.x, rectTransform.rect.height / 2 + posOffset);
 
             closeButtonImage = closeButton.targetGraphic as Image;
             rewardButtonImage = rewardButton.targetGraphic as Image;
