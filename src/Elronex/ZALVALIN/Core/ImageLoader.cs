@@ -29,7 +29,7 @@ namespace Elronex.ZALVALIN.Core
 
         public static void LoadImageThreaded(string localPath, ImageType type, Action<byte[], ImageType> resultCallback)
         {
-            WaitCallback getImageCoroutine = x =>
+            WaitCallback readImageFile = x =>
             {
                 var path = x as string;
                 var fileData = File.ReadAllBytes(path);
@@ -38,7 +38,7 @@ namespace Elronex.ZALVALIN.Core
                 resultCallback(fileData, type);
             };
 
-            ThreadPool.QueueUserWorkItem(getImageCoroutine, localPath);
+            ThreadPool.QueueUserWorkItem(readImageFile, localPath);
         }
 
         /// <summary>
