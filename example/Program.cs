@@ -73,7 +73,7 @@ public static class Program
                 Console.Write(ScreenText.Describe());
                 return true;
             case "click":
-                int count = words.Length, n = 1;
+                int count = words.Length, n;
                 if (count > 2 && int.TryParse(words[count - 1], out n))
                     count--;
                 else

@@ -32,8 +32,8 @@ public static partial class SceneBuilder
         BottomButtons bottomButtons = Add<BottomButtons>(bottom);
         RectTransform colorPrefab = Prefab(s, "ColorButton", 120, 120);
         Add<Image>(colorPrefab);
-        ColorButton color = Add<ColorButton>(colorPrefab);
-        Set(color, "button", Add<Button>(colorPrefab), "colorImage", Img(colorPrefab, "Swatch", 100, 100),
+        ColorButton colorButton = Add<ColorButton>(colorPrefab);
+        Set(colorButton, "button", Add<Button>(colorPrefab), "colorImage", Img(colorPrefab, "Swatch", 100, 100),
             "numberText", Label(colorPrefab, "Number", ""), "selectedMark", Label(colorPrefab, "Selected", "selected", 0, -60, false).gameObject);
 
         RectTransform menu = Rect("BrushMenu", bottom, 1080, 200, 0, 100);
@@ -56,7 +56,7 @@ public static partial class SceneBuilder
             "rewardButton", Btn(menu, "BrushReward", "More tools", -400, 0));
         foreach (string curve in new[] { "openCurve", "closeCurve", "shrinkCurve", "sidesCurve" })
             Set(s.BrushMenu, curve, Linear());
-        Set(bottomButtons, "canvasGroup", bottomGroup, "content", Rect("Palette", bottom, 1080, 150, 0, -100), "buttonPrefab", color,
+        Set(bottomButtons, "canvasGroup", bottomGroup, "content", Rect("Palette", bottom, 1080, 150, 0, -100), "buttonPrefab", colorButton,
             "brushMenu", s.BrushMenu);
         #endregion
 
