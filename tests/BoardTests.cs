@@ -188,7 +188,7 @@ public class BoardTests : GameTest
 
         Vector3 before = Cam.transform.position;
         Drag(0f, new Vector2(700, 900), new Vector2(500, 900));
-        Assert.Equal(before.x + 200 * 2 * zoomed / 1920, Cam.transform.position.x, 3);
+        Assert.Equal(before.x + 200 * 2 * zoomed / Screen.height, Cam.transform.position.x, 3);
         Assert.Equal(0, Board.paintedTileCount);
 
         before = Cam.transform.position;
@@ -249,8 +249,8 @@ public class BoardTests : GameTest
         Touch(new Vector2(540, 300));
         Run(0.5f);
         Vector2 seen = P(0, 0);
-        Assert.InRange(seen.x, 0, 1080);
-        Assert.InRange(seen.y, 0, 1920);
+        Assert.InRange(seen.x, 0, Screen.width);
+        Assert.InRange(seen.y, 0, Screen.height);
         Assert.True(Cam.orthographicSize < 9);
         Assert.Equal(4, Amount(Playfield.BrushType.Finder));
         Assert.Equal("4", AmountText("Finder"));

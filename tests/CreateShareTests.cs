@@ -262,10 +262,10 @@ public class CreateShareTests : GameTest
 
     private void PaintAll()
     {
-        foreach (var number in Scene.Playfield.tiles.GroupBy(t => t.number).ToList())
+        foreach (var group in Scene.Playfield.tiles.GroupBy(t => t.number).ToList())
         {
-            Click("Color" + number.Key);
-            foreach (Tile tile in number.ToList())
+            Click("Color" + group.Key);
+            foreach (Tile tile in group)
                 Touch(ScreenOf(tile));
         }
     }

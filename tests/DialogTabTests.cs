@@ -138,14 +138,14 @@ public class DialogTabTests : GameTest
         Assert.Equal(first, PlayerPrefs.GetString("mywork_items"));
 
         // A painted creation is in both lists: it leaves both.
-        PlayerPrefs.SetString("mycreate_items", first);
+        PlayerPrefs.SetString(GameController.ppMyCreateItemsKey, first);
         Click("Picture");
         Run(0.5f);
         Click("DialogDelete");
         Click("Yes");
         Run(0.5f);
         Assert.Empty(Works);
-        Assert.Equal(("", ""), (PlayerPrefs.GetString("mywork_items"), PlayerPrefs.GetString("mycreate_items")));
+        Assert.Equal(("", ""), (PlayerPrefs.GetString("mywork_items"), PlayerPrefs.GetString(GameController.ppMyCreateItemsKey)));
         Assert.True(NoWork.activeInHierarchy);
 
         // A new picture, then a listed one painted again before the list is seen: each shows once.
